@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum E_MsgShowMode
+{
+	Null,
+	Shade,
+	Scale,
+	RightToLeft,
+}

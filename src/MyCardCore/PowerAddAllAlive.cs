@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace MyCardCore
+{
+    //增加双方卡牌
+    class PowerAddAllAlive : Power
+    {
+        protected override void UsePower(EventData data)
+        {
+            base.UsePower(data);
+            AddAlive_2(data);
+        }
+        void AddAlive_2(EventData data)
+        {
+            if (m_NowPowerName != "同质化")
+            {
+                return;
+            }
+
+            List<CardEntity> tempList = new List<CardEntity>();
+            tempList.AddRange(m_PlayerEntity.m_DicCard[E_CardPos.Field]);
+            tempList.AddRange(EnemeyPlayerEntity.m_DicCard[E_CardPos.Field]);
+            for(int i=tempList.Count-1;i>=0;i--)
+            {
+                if (tempList[i].m_IsVirtual)
+                {
+                    tempList.RemoveAt(i);
+                }
+            }
+
+            EventData eventData = new EventData { m_MsgPos = E_MsgPos.Actor, m_Text = m_NowPowerName, m_BoolValue = true };
+            eventData.Actor.Add(m_Card);
+            //播报
+            eventData.Target.AddRange(tempList);
+            SendEventOnlyView(eventData);
+
+            m_Card.TagRemore(E_FighterStatus.Active);
+            int value = 2;
+            foreach (CardEntity card in tempList)
+            {
+                //每张牌增加2生命
+                card.AddAlive(value);
+            }
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+
+namespace MyCardCore
+{
+    //场上全部压入队伍
+    class PowerFieldToGroup : Power
+    {
+        protected override void UsePower(EventData data)
+        {
+            base.UsePower(data);
+            LockId(data);
+        }
+        void LockId(EventData data)
+        {
+            string powerName = data.m_Text;
+            bool isOn = false;
+
+            var targetPlayerEntity = m_System.m_DicPlayerEntity[m_System.GetInversePlayer(m_Player)];
+
+            List<CardEntity> targetList = new List<CardEntity>();
+            List<CardEntity> targetList2 = new List<CardEntity>();
+
+            if(powerName == "封号")
+            {
+                foreach (CardEntity fieldCard in targetPlayerEntity.m_DicCard[E_CardPos.Field])
+                {
+                    if (!fieldCard.TagHave(E_FighterStatus.CallVirtual))
+                    {
+                        targetList.Add(fieldCard);
+                    }
+                }
+                foreach (CardEntity fieldCard in m_PlayerEntity.m_DicCard[E_CardPos.Field])
+                {
+                    if (!fieldCard.TagHave(E_FighterStatus.CallVirtual))
+                    {
+                        targetList2.Add(fieldCard);
+                    }
+                }
+
+                isOn = (targetPlayerEntity.FieldLevelSum> targetPlayerEntity.Level) || (m_PlayerEntity.FieldLevelSum > targetPlayerEntity.Level);
+            }
+            else
+            {
+                return;
+            }
+
+            m_Card.TagRemore(E_FighterStatus.Active);
+            EventData eventData = new EventData { m_MsgPos = E_MsgPos.Actor, m_Text = powerName, m_BoolValue = isOn };
+            eventData.Actor.Add(m_Card);
+            eventData.Target.AddRange(targetList);
+            eventData.Target.AddRange(targetList2);
+            SendEventOnlyView(eventData);
+            if (!isOn)
+            {
+                return;
+            }
+
+            SendChangePos(targetList, E_CardPos.Group);
+            SendChangePos(targetList2, E_CardPos.Group);
+        }
+    }
+}
