@@ -116,7 +116,7 @@ public class FighterLayout : MonoBehaviour
         {
             for (int i = 0; i < m_Items.Count; i++)
             {
-                m_Items[i].SetDoMove(ItemPos[i]);
+                m_Items[i].SetDoMove(ItemPos[i], 0.5f);
             }
 
             TimeManager.Instance.RunningOnTime(0.51f, delegate()

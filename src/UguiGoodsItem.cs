@@ -36,7 +36,7 @@ public class UguiGoodsItem : UguiExtend
         if(m_money <= Singleton<PlayerModel>.Instance.Money)
         {
             Singleton<PlayerModel>.Instance.Money -= m_money;
-            Singleton<HoldCardModel>.Instance.Add(m_id);
+            Singleton<HoldCardModel>.Instance.Add(m_id, 1);
             ChangeText("Have",Singleton<HoldCardModel>.Instance.GetNum(m_id).ToString());
         }
     }

@@ -78,7 +78,7 @@ public class WorldFighterInfo : MyCore.UguiExtend
 
     void ExecuteFighterInfoShow(EventData data)
     {
-        if (data.m_FighterValueChange == E_FighterValue.None)
+        if (data.m_FighterValueChange == E_FighterValue.Null)
         {
             return;
         }
@@ -88,8 +88,7 @@ public class WorldFighterInfo : MyCore.UguiExtend
             ex.ChangeText(data.m_FighterValueChange.ToString(), data.m_IntValue.ToString());
             switch (data.m_FighterValueChange)
             {
-                case MyCardCore.E_FighterValue.AliveAdd:
-                case MyCardCore.E_FighterValue.AliveSub:
+                case MyCardCore.E_FighterValue.Alive:
                     float doffest = (float)MyCore.GameTool.ToInt(ex.GetText("Alive")) / (float)MyCore.GameTool.ToInt(ex.GetText("Life"));
                     ex.SetDoSlider(doffest, 0.2f);
                     break;

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using MyCore;
-using static MyCardCore.CardDataModel;
+using static CardDataModel;
 
 namespace MyCardCore
 {
@@ -38,7 +38,7 @@ namespace MyCardCore
                     {
                         string titel = power;
                         ListAllPower.Add(power);
-                        if (data.target != Target.Auto)
+                        if (data.target != E_PowerTarget.Null)
                         {
                             ListUsePower.Add(power);
                             titel = "<i>" + power + "</i>";

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MyCore;
-using static MyCardCore.CardDataModel;
+using static CardDataModel;
 
 namespace MyCardCore
 {
@@ -26,7 +26,7 @@ namespace MyCardCore
                 foreach (var item in m_Card.m_Data.ListAllPower)//判断有卡牌属性
                 {
                     var data = Singleton<CardDataModel>.Instance.GetPowerData(item);
-                    if (data.key == pow && data.target == Target.Auto)
+                    if (data.key == pow && data.target == E_PowerTarget.Null)
                     {
                         m_ListPowerName.Add(data.name);
                         
@@ -40,7 +40,7 @@ namespace MyCardCore
                 foreach (var item in m_PlayerEntity.m_PlayerCard.m_Data.ListAllPower)//判断有玩家属性
                 {
                     var data = Singleton<CardDataModel>.Instance.GetPowerData(item);
-                    if (data.key == pow && data.target == Target.Auto)
+                    if (data.key == pow && data.target == E_PowerTarget.Null)
                     {
                         m_ListPowerName.Add(data.name);
 

@@ -47,7 +47,7 @@ namespace MyCardCore
 				{
 					actor.TagRemore(E_FighterStatus.Active);
 					SendDamage(actor, target, E_Damage.Atk, actor.Atk, E_GameEffect.MeleeAttack);
-					SendNormalEvent(E_GameEvent.JudgeDeath);
+					SendNormalEvent(E_GameEvent.JudgeDeath, m_Player);
 				}
 			}
 		}

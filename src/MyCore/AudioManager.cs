@@ -10,7 +10,7 @@ namespace MyCore
         AudioSource m_music;
         AudioMixer m_mainMixer;
 
-        private E_Audio m_NowMusic = E_Audio.None;
+        private E_Audio m_NowMusic = E_Audio.Null;
         Dictionary<E_Audio, AudioData> m_DicAudioData;
         Dictionary<E_Mixer, AudioMixerGroup> m_DicMixerGroup;
 
@@ -23,7 +23,7 @@ namespace MyCore
             set
             {
                 m_Volume = value;
-                if (m_NowMusic!= E_Audio.None)
+                if (m_NowMusic!= E_Audio.Null)
                 {
                     m_music.volume = m_DicAudioData[m_NowMusic].volume * m_Volume;
                 }

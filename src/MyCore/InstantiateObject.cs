@@ -1,6 +1,0 @@
-using UnityEngine;
-namespace MyCore
-{
-	//物体实例化
-	public delegate T InstantiateObject<T>();
-}
