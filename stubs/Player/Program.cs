@@ -141,7 +141,7 @@ public static class Player
                 Engine.Run(Number(arg));
                 PointerInput.Up(held);
                 break;
-            case "drag": arg = Last(out target); PointerInput.Drag(Find(target), Find(arg)); break;
+            case "drag": arg = Last(out target); PointerInput.Drag(Find(target), () => Find(arg)); break;
             case "type":
                 int space = rest.IndexOf(' ');
                 target = space < 0 ? rest : rest.Substring(0, space);

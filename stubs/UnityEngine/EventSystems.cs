@@ -78,14 +78,17 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>Press on source, begin drag, drag towards dropTarget, release there: drop on dropTarget, end drag.</summary>
-        public static void Drag(GameObject source, GameObject dropTarget)
+        public static void Drag(GameObject source, Func<GameObject> findDropTarget)
         {
-            if (dropTarget == null) throw new ArgumentNullException(nameof(dropTarget));
             Down(source);
-            Vector2 from = s_Data.position, step = (ScreenPosition(dropTarget) - from) / DragSteps;
+            GameObject dropTarget = null;
             for (int i = 1; i <= DragSteps; i++)
             {
-                Move(from + step * i, step);
+                // The drop target is looked up once the drag has begun: it may show only then.
+                if (i == 2) dropTarget = findDropTarget() ?? throw new ArgumentNullException(nameof(findDropTarget));
+                Vector2 at = s_Data.position;
+                Vector2 step = dropTarget == null ? Vector2.one : (ScreenPosition(dropTarget) - at) / (DragSteps - i + 1);
+                Move(at + step, step);
                 if (i == DragSteps) Hover(dropTarget);
                 if (s_Data.pointerDrag == null) continue;
                 if (!s_Data.dragging)
