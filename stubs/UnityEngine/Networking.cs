@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Networking's UnityWebRequest: a GET through HttpClient (which takes its
 // proxy from HTTP_PROXY, so the time service can be on this machine), run as a Task; the operation
-// that SendWebRequest returns is done when the call has finished.
+// that SendWebRequest returns is done when the call has finished. Frames here are not paced in real
+// time, so while a request is pending each frame waits for it up to its own length (as in Unity).
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -15,7 +16,7 @@ namespace UnityEngine.Networking
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
         internal Task m_Task;
-        public override bool isDone => m_Task.IsCompleted;
+        public override bool isDone => m_Task.Wait(TimeSpan.FromSeconds(Time.unscaledDeltaTime));
     }
 
     public class UnityWebRequest
