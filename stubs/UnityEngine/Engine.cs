@@ -140,7 +140,7 @@ namespace UnityEngine
             public MonoBehaviour Owner;
             public Stack<IEnumerator> Stack = new Stack<IEnumerator>();
             public object Wait;
-            public float WaitUntil;
+            public double WaitUntil;
             public Coroutine Handle;
             public bool Done;
         }
@@ -174,8 +174,8 @@ namespace UnityEngine
         {
             switch (r.Wait)
             {
-                case WaitForSeconds _: return Time.time >= r.WaitUntil;
-                case WaitForSecondsRealtime _: return Time.unscaledTime >= r.WaitUntil;
+                case WaitForSeconds _: return Time.s_Time >= r.WaitUntil - 1e-6;
+                case WaitForSecondsRealtime _: return Time.s_Unscaled >= r.WaitUntil - 1e-6;
                 case AsyncOperation op: return op.isDone;
                 case Coroutine c: return c.m_Done;
                 case CustomYieldInstruction y: return !y.keepWaiting;
@@ -191,8 +191,8 @@ namespace UnityEngine
                 object y = e.Current;
                 if (y is IEnumerator nested) { r.Stack.Push(nested); continue; }
                 r.Wait = y;
-                if (y is WaitForSeconds w) r.WaitUntil = Time.time + w.m_Seconds;
-                if (y is WaitForSecondsRealtime wr) r.WaitUntil = Time.unscaledTime + wr.m_Seconds;
+                if (y is WaitForSeconds w) r.WaitUntil = Time.s_Time + w.m_Seconds;
+                if (y is WaitForSecondsRealtime wr) r.WaitUntil = Time.s_Unscaled + wr.m_Seconds;
                 return;
             }
             r.Done = true;
@@ -239,8 +239,10 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
+        // Kept in double, so a wait of whole frames ends on its frame however long the run.
+        internal static double s_Time, s_Unscaled;
+        public static float time => (float)s_Time;
+        public static float unscaledTime => (float)s_Unscaled;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1;
@@ -251,8 +253,8 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = 1f / Application.FrameRate;
             deltaTime = unscaledDeltaTime * timeScale;
-            time += deltaTime;
-            unscaledTime += unscaledDeltaTime;
+            s_Time += 1.0 / Application.FrameRate * timeScale;
+            s_Unscaled += 1.0 / Application.FrameRate;
         }
     }
 
