@@ -613,11 +613,11 @@ public class UICardGame : UiBase, I_ClickBack
 
         public void ChangeValue(E_PlayerValue type, int value)
         {
-            if (!m_DicMsg.ContainsKey(type)) return;
             //咱们算出数值变化量
             int offect = value - m_DicValue[type];
             //咱们记录最新的数据
             m_DicValue[type] = value;
+            if (!m_DicMsg.ContainsKey(type)) return;
             //叠加数值变化
             m_DicOffsetValue[type] += offect;
             offect = m_DicOffsetValue[type];

@@ -132,7 +132,7 @@ namespace MyCardCore
                 }
                 return;
             }
-            if (data.JudgeCardAdd(E_CardPos.Field, m_Card)|| data.JudgeGameEvent(E_GameEvent.FighterMove,m_Player) )//如果上场或者换了卡牌
+            if (data.JudgePosChange(E_CardPos.Field, m_Player)|| data.JudgeGameEvent(E_GameEvent.FighterMove,m_Player) )//如果场上有卡牌进出或者换了卡牌
             {
                 var cards = m_PlayerEntity.m_DicCard[E_CardPos.Field];
                 int index = cards.IndexOf(m_Card);
