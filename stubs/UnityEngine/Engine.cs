@@ -155,7 +155,6 @@ namespace UnityEngine
         }
         internal static void StopCoroutine(Coroutine c) => Stop(r => r.Handle == c);
         internal static void StopCoroutine(IEnumerator e) => Stop(r => r.Handle.m_Source == e);
-        internal static void StopAllCoroutines(MonoBehaviour owner) => Stop(r => r.Owner == owner);
         static void Stop(Predicate<Routine> which)
         {
             foreach (var r in s_Routines.Where(x => which(x))) { r.Done = true; r.Handle.m_Done = true; }
@@ -175,10 +174,8 @@ namespace UnityEngine
             switch (r.Wait)
             {
                 case WaitForSeconds _: return Time.s_Time >= r.WaitUntil - 1e-6;
-                case WaitForSecondsRealtime _: return Time.s_Unscaled >= r.WaitUntil - 1e-6;
                 case AsyncOperation op: return op.isDone;
                 case Coroutine c: return c.m_Done;
-                case CustomYieldInstruction y: return !y.keepWaiting;
                 default: return true;
             }
         }
@@ -192,17 +189,11 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { r.Stack.Push(nested); continue; }
                 r.Wait = y;
                 if (y is WaitForSeconds w) r.WaitUntil = Time.s_Time + w.m_Seconds;
-                if (y is WaitForSecondsRealtime wr) r.WaitUntil = Time.s_Unscaled + wr.m_Seconds;
                 return;
             }
             r.Done = true;
             r.Handle.m_Done = true;
             s_Routines.Remove(r);
-        }
-        internal static IEnumerator Later(float seconds, Action action)
-        {
-            yield return new WaitForSeconds(seconds);
-            action();
         }
     }
 
@@ -217,19 +208,7 @@ namespace UnityEngine
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal float m_Seconds;
-        public WaitForSecondsRealtime(float seconds) { m_Seconds = seconds; }
-    }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
     public class AsyncOperation : YieldInstruction
     {
         public float progress { get; internal set; }
@@ -246,11 +225,8 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1;
-        public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         internal static void Advance()
         {
-            frameCount++;
             unscaledDeltaTime = 1f / Application.FrameRate;
             deltaTime = unscaledDeltaTime * timeScale;
             s_Time += 1.0 / Application.FrameRate * timeScale;
@@ -258,7 +234,6 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { WindowsPlayer, Android, IPhonePlayer, LinuxPlayer }
     public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = LandscapeLeft }
 
     public static class Application
@@ -266,7 +241,6 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         internal static int FrameRate => targetFrameRate > 0 ? targetFrameRate : 30;
         public static string version { get; set; } = "1.0";
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string persistentDataPath
         {
             get
@@ -285,7 +259,6 @@ namespace UnityEngine
             Engine.Quit();
             quitting?.Invoke();
         }
-        public static void OpenURL(string url) { }
     }
 
     public static class Screen

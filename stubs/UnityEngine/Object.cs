@@ -51,15 +51,12 @@ namespace UnityEngine
         {
             if (obj != null) Engine.ToDestroy(obj);
         }
-        public static void DestroyImmediate(Object obj) { if (obj != null) Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target)
         {
             if (target == null) return;
             GameObject go = GameObjectOf(target).transform.root.gameObject;
             Engine.s_Kept.Add(go);
         }
-        public static T FindObjectOfType<T>() where T : Object =>
-            Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components).OfType<T>().FirstOrDefault();
     }
 
     public sealed class GameObject : Object
@@ -87,7 +84,6 @@ namespace UnityEngine
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => m_InScene && !m_Destroyed && m_ActiveSelf &&
             (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy);
-        public Scene scene => SceneManagement.SceneManager.GetActiveScene();
 
         public void SetActive(bool value)
         {
@@ -244,10 +240,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(routine);
-        public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
-        public void Invoke(string methodName, float time) =>
-            StartCoroutine(Engine.Later(time, () => Engine.Send(this, methodName)));
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Transform : Component, IEnumerable
@@ -272,13 +264,10 @@ namespace UnityEngine
             set => localPosition = m_Parent == null ? value : Vector3.Scale(value - m_Parent.position, Inverse(m_Parent.lossyScale));
         }
         static Vector3 Inverse(Vector3 v) => new Vector3(v.x == 0 ? 0 : 1 / v.x, v.y == 0 ? 0 : 1 / v.y, v.z == 0 ? 0 : 1 / v.z);
-        public Quaternion rotation { get => localRotation; set => localRotation = value; }
         public Vector3 eulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => eulerAngles; set => eulerAngles = value; }
         public void Translate(Vector3 translation) => position += translation;
         public Vector3 TransformPoint(Vector3 local) => position + Vector3.Scale(lossyScale, local);
         public Vector3 InverseTransformPoint(Vector3 world) => Vector3.Scale(world - position, Inverse(lossyScale));
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -306,7 +295,6 @@ namespace UnityEngine
             m_Parent.Children.Insert(Math.Max(0, Math.Min(index, m_Parent.Children.Count)), this);
         }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         // A path of names joined by '/', one level each.
         public Transform Find(string path)
@@ -318,11 +306,6 @@ namespace UnityEngine
                 if (t == null) return null;
             }
             return t;
-        }
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true;
-            return false;
         }
 
         internal virtual void CopyTo(Transform t)
@@ -357,13 +340,6 @@ namespace UnityEngine
                 return new Rect(-size.x * pivot.x, -size.y * pivot.y, size.x, size.y);
             }
         }
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            Vector2 parentSize = rect.size - sizeDelta;
-            if (axis == Axis.Horizontal) sizeDelta = new Vector2(size - parentSize.x, sizeDelta.y);
-            else sizeDelta = new Vector2(sizeDelta.x, size - parentSize.y);
-        }
-        public enum Axis { Horizontal, Vertical }
         internal override void CopyTo(Transform t)
         {
             base.CopyTo(t);
