@@ -60,7 +60,7 @@ public static class Player
         return list;
     }
     static bool SegmentFits(string want, string have) =>
-        want == have || (!want.Contains('[') && have.StartsWith(want + "[") && have.EndsWith("[0]"));
+        want == have || want == have + "[0]" || (!want.Contains('[') && have.StartsWith(want + "[") && have.EndsWith("[0]"));
 
     public static GameObject Find(string path)
     {

@@ -11,7 +11,6 @@ using Xunit;
 namespace MyCard.Tests
 {
     // Jobs of JOBS.md driven through the player (stubs/Player) as a subprocess, one fresh save folder each.
-    // J12-J14 (level select, fight, powers) belong to the fight/power/AI tests, not here.
     public class PlayerJobTests
     {
         // Runs the player on dir with the commands; [0] is the start-up output, then one entry per show.
@@ -372,6 +371,120 @@ show UICardGroup(Clone)/CharacterEditor");
             Assert.Contains("Title \"关于好感\"", s[4]);
             Assert.Contains("Icon image ch3", s[5]);
             Assert.Equal(3, (int)Save(d, "CardGroup")[0]["character"]);
+        }
+
+        [Fact]
+        public void J12_LevelSelectShowsLevelPromptsTutorialUntilWonAndPlayStartsFight()
+        {
+            var s = Play(NewDir(), @"click BtnOk
+click BtnField
+show Highest
+click BtnCancel
+click LevelItem(Clone)[1]
+show LevelInfo
+click GroupItem(Clone)[1]
+click BtnPlay
+show");
+            Assert.Contains("要看图文教程吗", s[1]);
+            foreach (var t in new[] { "LoseNum \"15\"", "Prize \"200<color=yellow>×3</color>\"", "EnemyPoolNum \"20\"", "Power \"养猪|制裁|乱制裁\"", "Tips \"满城都是骗氪的" })
+                Assert.Contains(t, s[2]);
+            foreach (var t in new[] { "Enemy/Name \"氪金城\"", "Enemy/Info/LoseCountBox/LoseCount \"15\"", "My/Info/PoolBox/PoolNum \"15\"", "BtnReady", "WorldCanvas(Clone)/My image ch3", "music: Fight" })
+                Assert.Contains(t, s[3]);
+            var d = NewDir();
+            Seed(d, "PlayerData", "{\"lastVersion\":\"1.0\",\"dicWin\":{\"L2\":1}}");
+            s = Play(d, "click BtnField\nclick LevelItem(Clone)[1]\nshow");
+            Assert.Contains("Prize \"200\"\n", s[1]);
+            Assert.DoesNotContain("教程", s[1]);
+        }
+
+        // Six 非酋 (level 2, its 感染非气 zeroes the level's 25% 罚企) and three throws before ready make the
+        // fight certain: we act first, the AI gets no active fighter in its turn, and emptying hand, pile
+        // and field loses. A win cannot be forced as cheaply.
+        [Fact]
+        public void J13_FightSurrendersThenPlaysTurnsWithTheComputerToALossAndTakesGf()
+        {
+            var d = NewDir();
+            Seed(d, "PlayerData", "{\"lastVersion\":\"1.0\"}");
+            Seed(d, "HoldCard", "{\"18\":6}");
+            Seed(d, "CardGroup", "[{\"name\":\"F\",\"character\":1,\"group\":{\"18\":6}}]");
+            var s = Play(d, @"click BtnField
+click BtnCancel
+click BtnPlay
+click BtnMenu
+click BtnEnd
+click Window/BtnOk
+show Main
+click BtnField
+click BtnCancel
+click BtnPlay
+click Card(Clone)
+click BtnThrow
+click Card(Clone)
+click BtnThrow
+click Card(Clone)
+click BtnThrow
+show My/Info
+wait 6
+click BtnReady
+wait 2
+show My
+click Card(Clone)
+click BtnCall
+wait 1
+click Card(Clone)
+click BtnThrow
+wait 1
+click BtnGet
+click Bottom
+wait 1
+show
+click BtnOver
+wait 90
+show UICardGame(Clone)/Enemy
+click New Game Object[1]/Fighter(Clone)
+click Card(Clone)
+click BtnThrow
+click BtnDie
+wait 3
+show
+click BtnBack
+show Main");
+            Assert.Contains("UIMain(Clone)", s[1]);
+            Assert.Contains("Level \"3\"", s[2]);
+            Assert.Contains("HaveNum \"1\"", s[2]);
+            Assert.Contains("My/Msg \"开始行动\"", s[3]);
+            Assert.Contains("PoolNum \"1\"", s[3]);
+            foreach (var t in new[] { "My/Info/LevelBox/Level \"4\"", "My/Info/FieldLevelSumBox/FieldLevelSum \"2\"", "My/Info/HaveBox/HaveNum \"1\"", "My/Info/PoolBox/PoolNum \"0\"", "New Game Object[1]/Fighter(Clone) image c18" })
+                Assert.Contains(t, s[4]);
+            Assert.Contains("PowerCool \"4\"", s[5]);
+            Assert.Contains("UIWinner(Clone)/Lose/Info \"死而后已\"", s[6]);
+            Assert.Contains("music: Lose", s[6]);
+            Assert.Contains("UIMain(Clone)", s[7]);
+            Assert.Equal(8, (int)Save(d, "CharaterSave")[0]["gf"]);
+        }
+
+        // 萌新卡组's character holds the passive 懒月; two throws before ready make us act first.
+        [Fact]
+        public void J14_LazyMoonSendsAHandCardToAnEmptyFieldAtTurnEnd()
+        {
+            var s = Play(NewDir(), @"click BtnOk
+click BtnField
+click BtnCancel
+click GroupItem(Clone)[1]
+click BtnPlay
+click Card(Clone)
+click BtnThrow
+click Card(Clone)
+click BtnThrow
+wait 6
+click BtnReady
+wait 2
+click BtnOver
+wait 0.5
+show");
+            Assert.Contains("PowerMsg \"懒月\"", s[1]);
+            Assert.Contains("My/Info/HaveBox/HaveNum \"2\"", s[1]);
+            Assert.Contains("New Game Object[1]/Fighter(Clone) image", s[1]);
         }
 
         [Fact]
