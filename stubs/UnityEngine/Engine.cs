@@ -155,6 +155,7 @@ namespace UnityEngine
         }
         internal static void StopCoroutine(Coroutine c) => Stop(r => r.Handle == c);
         internal static void StopCoroutine(IEnumerator e) => Stop(r => r.Handle.m_Source == e);
+        internal static void StopCoroutines(GameObject go) => Stop(r => r.Owner.gameObject == go);
         static void Stop(Predicate<Routine> which)
         {
             foreach (var r in s_Routines.Where(x => which(x))) { r.Done = true; r.Handle.m_Done = true; }

@@ -109,6 +109,7 @@ namespace UnityEngine
                 if (child.gameObject.m_ActiveSelf) child.gameObject.Deactivate();
             foreach (var c in m_Components.ToArray())
                 if (c is Behaviour b && b.m_Enabled && b.m_Awoken) Engine.Send(b, "OnDisable");
+            Engine.StopCoroutines(this);   // as in Unity, an inactive object's coroutines end
         }
 
         public T AddComponent<T>() where T : Component => AddComponent(typeof(T)) as T;
