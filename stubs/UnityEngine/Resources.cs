@@ -119,7 +119,6 @@ namespace UnityEngine
                     go.AddComponent(type);
                 }
             }
-            foreach (var c in root.GetComponentsInChildren<Component>(true)) c.OnCloned();
             return root;
         }
         static readonly Dictionary<string, Type> s_Types = typeof(Object).Assembly.GetTypes()
