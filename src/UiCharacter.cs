@@ -13,7 +13,6 @@ public class UiCharacter : UiBase, I_ClickBack
         public const string BtnRight = "BtnRight";
         public const string BtnOk = "BtnOk";
         public const string BtnGfTips = "BtnGfTips";
-        public const string BtnBack = "BtnBack";
     }
     int m_GroupIndex;
     int m_Index;
@@ -24,7 +23,6 @@ public class UiCharacter : UiBase, I_ClickBack
         {
             GetChild(Data.BtnLeft).MyButton.OnClick.AddListener(ClickLeft);
             GetChild(Data.BtnRight).MyButton.OnClick.AddListener(ClickRight);
-            GetChild(Data.BtnBack).MyButton.OnClick.AddListener(ClickBack);
             GetChild(Data.BtnOk).MyButton.OnClick.AddListener(() =>
             {
                 Singleton<CardGroupModel>.Instance.ChangeCharacter(m_GroupIndex, m_Id);

@@ -314,11 +314,6 @@ namespace MyCore
         /// </summary>
         public float NormalAlpha
         {
-            get
-            {
-                return m_NormalAlpha;
-            }
-
             set
             {
                 m_NormalAlpha = value;

@@ -17,9 +17,6 @@ namespace UnityEngine
         public void Play() => m_Played = clip;
         /// <summary>Playing since Play, with the same clip, while enabled and active.</summary>
         public bool isPlaying => m_Played != null && m_Played == clip && isActiveAndEnabled;
-        /// <summary>The sources in the scene that are playing now (for the host to show the music).</summary>
-        public static IEnumerable<AudioSource> Playing =>
-            Engine.AllObjects().SelectMany(g => g.GetComponents<AudioSource>()).Where(a => a.isPlaying).ToList();
     }
 }
 
@@ -36,7 +33,7 @@ namespace UnityEngine.Audio
         internal static AudioMixer Read(string name, IEnumerable<string> lines) => new AudioMixer
         {
             name = name,
-            m_Groups = lines.Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#"))
+            m_Groups = lines.Select(l => l.Trim()).Where(l => l.Length > 0)
                 .Select(l => new AudioMixerGroup { name = l }).ToArray(),
         };
     }

@@ -9,13 +9,13 @@ namespace UnityEngine
         // Half the screen height shows 5 world units, as Unity's default camera size does.
         static float PixelsPerUnit => Screen.height / 10f;
 
-        /// <summary>The first enabled Camera on an active object tagged MainCamera or named "Main Camera".</summary>
+        /// <summary>The first enabled Camera on an active object tagged MainCamera.</summary>
         public static Camera main
         {
             get
             {
                 foreach (var go in Engine.AllObjects())
-                    if (go.activeInHierarchy && (go.CompareTag("MainCamera") || go.name == "Main Camera") &&
+                    if (go.activeInHierarchy && go.CompareTag("MainCamera") &&
                         go.GetComponent<Camera>() is Camera c && c.enabled)
                         return c;
                 return null;
@@ -33,10 +33,10 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 pos) => new Ray(ScreenToWorldPoint(new Vector3(pos.x, pos.y, 0)), Vector3.forward);
     }
 
+    /// <summary>No physics reads it, so nothing of it is kept.</summary>
     public struct Ray
     {
-        internal Vector3 m_Origin, m_Direction;
-        public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
+        public Ray(Vector3 origin, Vector3 direction) { }
     }
 
     /// <summary>What a raycast hit; there are no colliders here, so it stays empty.</summary>

@@ -133,18 +133,11 @@ namespace DG.Tweening
             Apply();
             m_Playing = true;
         }
-        /// <summary>complete: first jumps to the end and fires OnComplete (not for endless loops).</summary>
-        public void Kill(bool complete = false)
+        /// <summary>Stops the tween for good (its callers never ask to complete it first).</summary>
+        public void Kill(bool complete)
         {
-            if (m_Killed) return;
             m_Killed = true;
             m_Playing = false;
-            if (complete && m_Loops > 0 && !IsComplete)
-            {
-                m_Elapsed = Total;
-                Apply();
-                m_OnComplete?.Invoke();
-            }
         }
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop: the scene's objects, the frame step (Start, Update,
-// coroutines, tweens, LateUpdate, end of frame, destroys), Unity messages found by name, and
+// coroutines, tweens, LateUpdate, end of frame coroutines, destroys), Unity messages found by name, and
 // Time, Application, Screen, Input and the other engine statics that the game reads.
 using System;
 using System.Collections;
@@ -21,7 +21,6 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
         // Run each frame after coroutines: the tweens (DG.Tweening) hook in here.
         internal static event Action AfterCoroutines;
-        internal static event Action EndOfFrame;
 
         internal static void AddRoot(GameObject go)
         {
@@ -40,7 +39,7 @@ namespace UnityEngine
         }
 
         // Calls the message on the most derived class that declares it (private ones too).
-        internal static object Send(Component c, string message)
+        internal static void Send(Component c, string message)
         {
             var key = (c.GetType(), message);
             if (!s_Methods.TryGetValue(key, out var m))
@@ -49,17 +48,14 @@ namespace UnityEngine
                     m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
                 s_Methods[key] = m;
             }
-            if (m == null) return null;
+            if (m == null) return;
             try
             {
-                object result = m.Invoke(c, null);
-                if (result is IEnumerator e && c is MonoBehaviour mb) mb.StartCoroutine(e);
-                return result;
+                m.Invoke(c, null);
             }
             catch (TargetInvocationException ex)
             {
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
-                return null;
             }
         }
 
@@ -74,7 +70,6 @@ namespace UnityEngine
             AfterCoroutines?.Invoke();
             foreach (var b in Live()) if (b.m_Started) Send(b, "LateUpdate");
             RunRoutines(true);
-            EndOfFrame?.Invoke();
             SceneManager.Process();
             DestroyPending();
             Input.EndFrame();
@@ -220,9 +215,7 @@ namespace UnityEngine
     public static class Time
     {
         // Kept in double, so a wait of whole frames ends on its frame however long the run.
-        internal static double s_Time, s_Unscaled;
-        public static float time => (float)s_Time;
-        public static float unscaledTime => (float)s_Unscaled;
+        internal static double s_Time;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1;
@@ -231,7 +224,6 @@ namespace UnityEngine
             unscaledDeltaTime = 1f / Application.FrameRate;
             deltaTime = unscaledDeltaTime * timeScale;
             s_Time += 1.0 / Application.FrameRate * timeScale;
-            s_Unscaled += 1.0 / Application.FrameRate;
         }
     }
 
@@ -241,7 +233,7 @@ namespace UnityEngine
     {
         public static int targetFrameRate { get; set; } = -1;
         internal static int FrameRate => targetFrameRate > 0 ? targetFrameRate : 30;
-        public static string version { get; set; } = "1.0";
+        public static string version { get; } = "1.0";
         public static string persistentDataPath
         {
             get
@@ -264,9 +256,15 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 1920;
-        public static int height { get; set; } = 1080;
+        public static int width { get; } = 1920;
+        public static int height { get; } = 1080;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Landscape;
+    }
+
+    public static class ScreenCapture
+    {
+        /// <summary>No renderer: a blank texture of the screen's size.</summary>
+        public static Texture2D CaptureScreenshotAsTexture() => new Texture2D(Screen.width, Screen.height);
     }
 
     public static class QualitySettings
@@ -304,7 +302,7 @@ namespace UnityEngine
         public static void LogError(object message, Object context = null) => Console.Error.WriteLine("error: " + message);
     }
 
-    public enum KeyCode { None, Escape, Return, Space, Backspace, Tab, Mouse0, Mouse1 }
+    public enum KeyCode { Escape }
 
     public static class Input
     {

@@ -52,7 +52,6 @@ namespace UnityEngine.EventSystems
         /// <summary>Pointer enter and down; for a long press the host then runs frames and calls Up.</summary>
         public static void Down(GameObject target)
         {
-            if (target == null) throw new ArgumentNullException(nameof(target));
             s_Data ??= new PointerEventData();
             Move(ScreenPosition(target), Vector2.zero);
             Hover(target);
@@ -67,7 +66,6 @@ namespace UnityEngine.EventSystems
         /// <summary>Pointer up on the pressed object, click if it is the click handler of target, then exit.</summary>
         public static void Up(GameObject target)
         {
-            if (target == null) throw new ArgumentNullException(nameof(target));
             if (s_Data == null) { s_Data = new PointerEventData(); Move(ScreenPosition(target), Vector2.zero); }
             if (s_Data.pointerEnter != target)
             {
@@ -85,7 +83,7 @@ namespace UnityEngine.EventSystems
             for (int i = 1; i <= DragSteps; i++)
             {
                 // The drop target is looked up once the drag has begun: it may show only then.
-                if (i == 2) dropTarget = findDropTarget() ?? throw new ArgumentNullException(nameof(findDropTarget));
+                if (i == 2) dropTarget = findDropTarget();
                 Vector2 at = s_Data.position;
                 Vector2 step = dropTarget == null ? Vector2.one : (ScreenPosition(dropTarget) - at) / (DragSteps - i + 1);
                 Move(at + step, step);

@@ -7,8 +7,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     public abstract class UnityEventBase { }
 
@@ -21,10 +19,6 @@ namespace UnityEngine.Events
         protected TAction[] Calls => m_Listeners.ToArray();
     }
 
-    public class UnityEvent : UnityEventBase<UnityAction>
-    {
-        public void Invoke() { foreach (var c in Calls) c(); }
-    }
     public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
     {
         public void Invoke(T0 arg0) { foreach (var c in Calls) c(arg0); }

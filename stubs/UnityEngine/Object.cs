@@ -66,7 +66,6 @@ namespace UnityEngine
         internal bool m_InScene;
         readonly RectTransform m_Transform;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, true) { }
@@ -123,7 +122,6 @@ namespace UnityEngine
             return c;
         }
         public T GetComponent<T>() => m_Components.Where(c => !c.m_Destroyed).OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type type) => m_Components.FirstOrDefault(c => !c.m_Destroyed && type.IsInstanceOfType(c));
         public T[] GetComponents<T>() => m_Components.Where(c => !c.m_Destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -152,7 +150,7 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             foreach (var go in Engine.AllObjects())
-                if (go.activeInHierarchy && (go.name == name || (name.Contains('/') && go.transform.Path.EndsWith(name))))
+                if (go.activeInHierarchy && go.name == name)
                     return go;
             return null;
         }
@@ -160,7 +158,7 @@ namespace UnityEngine
         // Copies this tree (names, active flags, layout values and engine components).
         internal GameObject CloneTree(Transform parent)
         {
-            var go = new GameObject(name, false) { m_ActiveSelf = m_ActiveSelf, tag = tag, layer = layer };
+            var go = new GameObject(name, false) { m_ActiveSelf = m_ActiveSelf, tag = tag };
             go.m_InScene = true;
             m_Transform.CopyTo(go.m_Transform);
             if (parent != null) go.m_Transform.SetParentQuiet(parent);
@@ -188,7 +186,6 @@ namespace UnityEngine
         public override string name { get => m_GameObject.name; set => m_GameObject.name = value; }
         public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
@@ -256,7 +253,6 @@ namespace UnityEngine
         public int childCount => Children.Count;
         public Transform GetChild(int index) => Children[index];
         public IEnumerator GetEnumerator() => Children.ToList().GetEnumerator();
-        internal string Path => m_Parent == null ? name : m_Parent.Path + "/" + name;
 
         public Vector3 lossyScale => m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale);
         public Vector3 position

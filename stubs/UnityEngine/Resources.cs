@@ -13,36 +13,25 @@ namespace UnityEngine
     {
         public string text { get; internal set; }
     }
-    public class Texture : Object
-    {
-        public virtual int width => 1;
-        public virtual int height => 1;
-    }
+    public class Texture : Object { }
+    /// <summary>Blank: no pixels are kept, nor the size.</summary>
     public class Texture2D : Texture
     {
-        readonly int m_Width, m_Height;
-        public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
-        public override int width => m_Width;
-        public override int height => m_Height;
+        public Texture2D(int width, int height) { }
     }
-    public class Sprite : Object
-    {
-        public Texture2D texture { get; internal set; } = new Texture2D(1, 1);
-    }
+    public class Sprite : Object { }
     public class AudioClip : Object { }
+    /// <summary>No renderer: nothing of a material is kept.</summary>
     public class Material : Object
     {
-        public Color color = Color.white;
-        public Material(Material source) { if (source != null) color = source.color; }
-        public void SetFloat(string property, float value) { m_Floats[property] = value; }
-        public float GetFloat(string property) => m_Floats.TryGetValue(property, out var v) ? v : 0;
-        readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+        public Material(Material source) { }
+        public void SetFloat(string property, float value) { }
     }
 
     public static class Resources
     {
         /// <summary>The Resources folder beside the program.</summary>
-        public static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        public static string Root { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
         static readonly Dictionary<(Type, string), Object> s_Cache = new Dictionary<(Type, string), Object>();
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
@@ -95,7 +84,7 @@ namespace UnityEngine
             foreach (var raw in File.ReadAllLines(file))
             {
                 string line = raw.Trim();
-                if (line.Length == 0 || line.StartsWith("#")) continue;
+                if (line.Length == 0) continue;
                 int colon = line.IndexOf(':');
                 string path = (colon < 0 ? line : line.Substring(0, colon)).Trim();
                 GameObject go = root;

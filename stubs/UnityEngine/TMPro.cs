@@ -44,25 +44,11 @@ namespace TMPro
 
         List<OptionData> m_Options = new List<OptionData>();
         int m_Value;
-        TMP_Text m_CaptionText;
         public List<OptionData> options => m_Options;
         public UnityEvent<int> onValueChanged { get; } = new UnityEvent<int>();
 
-        /// <summary>The child "Label" that shows the chosen option (made if the view has none).</summary>
-        public TMP_Text captionText
-        {
-            get
-            {
-                if (m_CaptionText != null) return m_CaptionText;
-                Transform label = transform.Find("Label");
-                if (label == null)
-                {
-                    label = new GameObject("Label").transform;
-                    label.SetParent(transform, false);
-                }
-                return m_CaptionText = label.GetComponent<TMP_Text>() ?? label.gameObject.AddComponent<TextMeshProUGUI>();
-            }
-        }
+        /// <summary>The child "Label" that shows the chosen option.</summary>
+        public TMP_Text captionText => transform.Find("Label").GetComponent<TMP_Text>();
 
         /// <summary>Clamped to the options; a change raises onValueChanged. No options: no change.</summary>
         public int value
@@ -90,11 +76,7 @@ namespace TMPro
         void RefreshShownValue() =>
             captionText.text = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text : "";
 
-        // A copy gets its own options and finds its own label.
-        internal override void OnCloned()
-        {
-            m_Options = m_Options.Select(o => new OptionData(o.text)).ToList();
-            m_CaptionText = null;
-        }
+        // A copy gets its own options.
+        internal override void OnCloned() => m_Options = m_Options.Select(o => new OptionData(o.text)).ToList();
     }
 }
