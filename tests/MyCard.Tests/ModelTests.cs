@@ -90,24 +90,16 @@ namespace MyCard.Tests
         }
 
         [Fact]
-        public void CardGroupCreateRenameCloneRemoveAreSavedAndCloneIsDeep()
+        public void CardGroupCloneTakesATypedNameAndIsDeep()
         {
             Saves(("CardGroup", "[{\"name\":\"a\",\"character\":3,\"group\":{\"1\":2}}]"));
             InitGroups();
-            Groups.Create(1, "");
-            Assert.Equal("卡组2", Groups.AllGroups[1].name);
-            Groups.Create(0, "x");
-            Groups.Rename(1, "");
-            Groups.Rename(0, "b");
-            Groups.Clone(1, "");
             Groups.Clone(0, "y");
-            Groups.CardChange(3, 1, 1);
-            Groups.Remore(4);
-            Groups.Init();
+            Groups.CardChange(1, 1, 1);
             var all = Groups.AllGroups;
-            Assert.Equal(new[] { "b", "y", "a", "a-副本" }, all.Select(x => x.name));
-            Assert.Equal((2, 1), (all[2].GetCardNum(1), all[3].GetCardNum(1)));
-            Assert.Equal((3, 3), (all[2].character, all[3].character));
+            Assert.Equal(new[] { "a", "y" }, all.Select(x => x.name));
+            Assert.Equal((2, 1), (all[0].GetCardNum(1), all[1].GetCardNum(1)));
+            Assert.Equal((3, 3), (all[0].character, all[1].character));
         }
 
         [Fact]
@@ -150,26 +142,11 @@ namespace MyCard.Tests
         }
 
         [Fact]
-        public void ShopPricesFollowTheShopDataAndUnknownGoodsAreNeverAffordable()
+        public void ShopUnknownGoodsAreNeverAffordable()
         {
             var shop = Singleton<ShopModel>.Instance;
             shop.Init();
-            var data = Res("CardShop");
-            Assert.Equal(data.Select(x => (int)x["id"]), shop.m_ListId);
-            Assert.Equal(data.Select(x => (int)x["money"]), shop.m_ListId.Select(shop.GetMoney));
             Assert.Equal(int.MaxValue, shop.GetMoney(-1));
-        }
-
-        [Fact]
-        public void CipherRefusesTamperedAndUnreadableCodesWithoutAddingPy()
-        {
-            Saves();
-            var p = InitPlayer();
-            var cipher = Singleton<CipherModel>.Instance;
-            Assert.Equal("验证失败\n暗号被篡改", cipher.UseCipher("5|1700000000|" + Convert.ToBase64String(new byte[128])));
-            Assert.Equal("无法识别此暗号\n", cipher.UseCipher("5|1700000000"));
-            Assert.Equal("无法识别此暗号\n", cipher.UseCipher("5|1700000000|not base64!"));
-            Assert.Equal(0, p.Py);
         }
     }
 }

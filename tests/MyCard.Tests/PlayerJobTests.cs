@@ -10,7 +10,7 @@ using Xunit;
 
 namespace MyCard.Tests
 {
-    // Jobs of JOBS.md driven through the player (stubs/Player) as a subprocess, one fresh save folder each.
+    // The jobs J1–J15 driven through the player (stubs/Player, its commands in README.md) as a subprocess, one fresh save folder each.
     public class PlayerJobTests
     {
         // Runs the player on dir with the commands; [0] is the start-up output, then one entry per show.
@@ -125,7 +125,6 @@ show 风景");
             Assert.Equal(6, s.Length);
             var p = Save(d, "PlayerData");
             Assert.Equal((0.4f, 0, "海边"), ((float)p["volume"], (int)p["quality"], (string)p["scene"]));
-            Assert.Contains("风景/海边", Play(d, "show 风景")[1]);
         }
 
         [Fact]
@@ -487,8 +486,10 @@ show");
             Assert.Contains("New Game Object[1]/Fighter(Clone) image", s[1]);
         }
 
+        // One change of each kept thing: the fight's menu holds the settings, and ending the fight there is a loss,
+        // which takes gf from 默认卡组's character.
         [Fact]
-        public void J15_RestartKeepsMoneyCardsGroupsSettingsVersionAndAwardDate()
+        public void J15_RestartKeepsMoneyCardsGroupsGfSettingsVersionAndAwardDate()
         {
             var d = NewDir();
             var server = TimeService.Start(0);
@@ -497,11 +498,15 @@ show");
             try
             {
                 Play(d, @"click BtnOk
-click BtnSet
+click BtnField
+click BtnCancel
+click BtnPlay
+click BtnMenu
 slide VolumeSlider 0.3
 choose QualityDropdown 1
 choose SceneDropdown 2
-click Close
+click BtnEnd
+click Window/BtnOk
 click BtnShop
 click BtnDayAward
 wait 3
@@ -511,7 +516,6 @@ click GoodsItem(Clone)[0]/BtnBuy
 click BtnBack
 click BtnBack
 click BtnSetGroup
-type InputName 留存
 click BtnCreate", port);
                 s = Play(d, @"show
 click BtnSet
@@ -528,6 +532,8 @@ click BtnBack
 click BtnBack
 click BtnSetGroup
 show MyGroupView
+click BtnChangeCharacter
+show UiCharacter(Clone)
 show 风景", port);
             }
             finally { server.Stop(); }
@@ -540,8 +546,9 @@ show 风景", port);
             Assert.Contains("每日只能领取一次", s[3]);
             Assert.Contains($"UIShop(Clone)/Money \"{money}\"", s[4]);
             Assert.Contains("GoodsItem(Clone)[0]/Have \"4\"", s[4]);
-            Assert.Contains("GroupItem(Clone)[1]/Name \"留存\"", s[5]);
-            Assert.Contains("风景/夜晚", s[6]);
+            Assert.Contains("GroupItem(Clone)[1]/Name \"卡组2\"", s[5]);
+            Assert.Contains("好感9（", s[6]);
+            Assert.Contains("风景/夜晚", s[7]);
         }
 
         [Fact]

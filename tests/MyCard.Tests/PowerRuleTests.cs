@@ -9,7 +9,7 @@ using S = MyCardCore.E_FighterStatus;
 
 namespace MyCard.Tests
 {
-    // One rule check per power class; used powers are sent as the fighter control and target picker send them.
+    // One rule check per power class (懒月's, PowerMyHandToField, is the J14 job test's); used powers are sent as the fighter control and target picker send them.
     [Collection("Engine")]
     public class PowerRuleTests
     {
@@ -201,14 +201,6 @@ namespace MyCard.Tests
             s.F("p").On(false);
             Turn();
             Assert.Equal((1, 0), (s.P().DrawNum, s.P(Enemy).DrawNum));
-        }
-
-        [Fact]
-        public void MyHandToFieldSendsAHandCardOutAtTheEndOfAnEmptyFieldTurn()
-        {
-            var s = Start(myPow: "懒月");
-            Act(My, EndAct);
-            Assert.Equal((1, 4), (s.Z(My, Field).Count, s.Z(My, Hand).Count));
         }
 
         [Fact]
