@@ -149,50 +149,36 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         public static Tweener DOScale(this Transform target, float endValue, float duration) =>
-            new Tweener(target, duration, () =>
-            {
-                Vector3 from = target.localScale, to = Vector3.one * endValue;
-                return p => target.localScale = Vector3.LerpUnclamped(from, to, p);
-            });
+            DOTween.To(target, () => target.localScale, v => target.localScale = v, Vector3.one * endValue, duration);
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration) =>
-            new Tweener(target, duration, () =>
-            {
-                Vector3 from = target.position;
-                return p => target.position = Vector3.LerpUnclamped(from, endValue, p);
-            });
+            DOTween.To(target, () => target.position, v => target.position = v, endValue, duration);
         public static Tweener DOMoveY(this Transform target, float endValue, float duration) =>
-            new Tweener(target, duration, () =>
-            {
-                float from = target.position.y;
-                return p => { Vector3 v = target.position; v.y = from + (endValue - from) * p; target.position = v; };
-            });
+            DOTween.To(target, () => target.position.y, y => { Vector3 v = target.position; v.y = y; target.position = v; }, endValue, duration);
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration) =>
-            new Tweener(target, duration, () =>
-            {
-                Vector3 from = target.localPosition;
-                return p => target.localPosition = Vector3.LerpUnclamped(from, endValue, p);
-            });
+            DOTween.To(target, () => target.localPosition, v => target.localPosition = v, endValue, duration);
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
-            new Tweener(target, duration, () =>
-            {
-                float from = target.alpha;
-                return p => target.alpha = from + (endValue - from) * p;
-            });
+            DOTween.To(target, () => target.alpha, a => target.alpha = a, endValue, duration);
         public static Tweener DOValue(this Slider target, float endValue, float duration) =>
-            new Tweener(target, duration, () =>
-            {
-                float from = target.value;
-                return p => target.value = from + (endValue - from) * p;
-            });
+            DOTween.To(target, () => target.value, v => target.value = v, endValue, duration);
     }
 
     public static class DOTween
     {
         public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) =>
-            new Tweener(null, duration, () =>
+            To(null, () => getter(), v => setter(v), endValue, duration);
+
+        // A tween of target from the value read at its start to endValue.
+        internal static Tweener To(UnityEngine.Object target, Func<Vector3> getter, Action<Vector3> setter, Vector3 endValue, float duration) =>
+            new Tweener(target, duration, () =>
             {
                 Vector3 from = getter();
                 return p => setter(Vector3.LerpUnclamped(from, endValue, p));
+            });
+        internal static Tweener To(UnityEngine.Object target, Func<float> getter, Action<float> setter, float endValue, float duration) =>
+            new Tweener(target, duration, () =>
+            {
+                float from = getter();
+                return p => setter(from + (endValue - from) * p);
             });
     }
 }
