@@ -45,6 +45,16 @@ namespace MyCore
 
         #region 组件
 
+        // 本物体上的组件，取一次后缓存；add：没有时添加
+        T Cached<T>(ref T cache, bool add = false) where T : Component
+        {
+            if (cache == null)
+                cache = GetComponent<T>();
+            if (cache == null && add)
+                cache = gameObject.AddComponent<T>();
+            return cache;
+        }
+
         /// <summary>
         /// 文字，本物体没有时取子物体上的（如按钮的文字）
         /// </summary>
@@ -62,144 +72,32 @@ namespace MyCore
             }
         }
 
-        public Image Image
-        {
-            get
-            {
-                if (m_Image == null)
-                    m_Image = GetComponent<Image>();
-                return m_Image;
-            }
-        }
+        public Image Image => Cached(ref m_Image);
 
-        public RawImage RawImage
-        {
-            get
-            {
-                if (m_RawImage == null)
-                    m_RawImage = GetComponent<RawImage>();
-                return m_RawImage;
-            }
-        }
+        public RawImage RawImage => Cached(ref m_RawImage);
 
-        public Slider Slider
-        {
-            get
-            {
-                if (m_Slider == null)
-                    m_Slider = GetComponent<Slider>();
-                return m_Slider;
-            }
-        }
+        public Slider Slider => Cached(ref m_Slider);
 
-        public Toggle Toggle
-        {
-            get
-            {
-                if (m_Toggle == null)
-                    m_Toggle = GetComponent<Toggle>();
-                return m_Toggle;
-            }
-        }
+        public Toggle Toggle => Cached(ref m_Toggle);
 
-        public ScrollRect ScrollRect
-        {
-            get
-            {
-                if (m_ScrollRect == null)
-                    m_ScrollRect = GetComponent<ScrollRect>();
-                return m_ScrollRect;
-            }
-        }
+        public ScrollRect ScrollRect => Cached(ref m_ScrollRect);
 
-        public TMP_Dropdown TmpDropdown
-        {
-            get
-            {
-                if (m_TmpDropdown == null)
-                    m_TmpDropdown = GetComponent<TMP_Dropdown>();
-                return m_TmpDropdown;
-            }
-        }
+        public TMP_Dropdown TmpDropdown => Cached(ref m_TmpDropdown);
 
-        public TMP_InputField TmpInputField
-        {
-            get
-            {
-                if (m_TmpInputField == null)
-                    m_TmpInputField = GetComponent<TMP_InputField>();
-                return m_TmpInputField;
-            }
-        }
+        public TMP_InputField TmpInputField => Cached(ref m_TmpInputField);
 
         /// <summary>
         /// 透明度与交互用，没有时添加
         /// </summary>
-        public CanvasGroup CanvasGroup
-        {
-            get
-            {
-                if (m_CanvasGroup == null)
-                {
-                    m_CanvasGroup = GetComponent<CanvasGroup>();
-                    if (m_CanvasGroup == null)
-                        m_CanvasGroup = gameObject.AddComponent<CanvasGroup>();
-                }
-                return m_CanvasGroup;
-            }
-        }
+        public CanvasGroup CanvasGroup => Cached(ref m_CanvasGroup, true);
 
-        public RectTransform RectTrans
-        {
-            get
-            {
-                if (m_RectTrans == null)
-                    m_RectTrans = GetComponent<RectTransform>();
-                return m_RectTrans;
-            }
-        }
+        public RectTransform RectTrans => Cached(ref m_RectTrans);
 
-        public MyDrag MyDrag
-        {
-            get
-            {
-                if (m_MyDrag == null)
-                {
-                    m_MyDrag = GetComponent<MyDrag>();
-                    if (m_MyDrag == null)
-                        m_MyDrag = gameObject.AddComponent<MyDrag>();
-                }
-                return m_MyDrag;
-            }
-        }
+        public MyDrag MyDrag => Cached(ref m_MyDrag, true);
 
-        public MyHorLayout MyHorLayout
-        {
-            get
-            {
-                if (m_MyHorLayout == null)
-                {
-                    m_MyHorLayout = GetComponent<MyHorLayout>();
-                    if (m_MyHorLayout == null)
-                        m_MyHorLayout = gameObject.AddComponent<MyHorLayout>();
-                }
-                return m_MyHorLayout;
-            }
-        }
+        public MyHorLayout MyHorLayout => Cached(ref m_MyHorLayout, true);
 
-        public MyRectFitterGroup MyRectFitterGroup
-        {
-            get
-            {
-                if (m_MyRectFitterGroup == null)
-                {
-                    m_MyRectFitterGroup = GetComponent<MyRectFitterGroup>();
-                    if (m_MyRectFitterGroup == null)
-                        m_MyRectFitterGroup = gameObject.AddComponent<MyRectFitterGroup>();
-                }
-                return m_MyRectFitterGroup;
-            }
-        }
+        public MyRectFitterGroup MyRectFitterGroup => Cached(ref m_MyRectFitterGroup, true);
 
         #endregion
 
