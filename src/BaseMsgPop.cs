@@ -35,7 +35,7 @@ public class BaseMsgPop : UguiExtend
 			UnitySingleton<TimeManager>.Instance.StopCoroutine(m_CoroutineClose);
 		}
 
-		if(m_Time >0)
+		if(m_AniTime >0)
 		{
 			UnitySingleton<TimeManager>.Instance.StartTimer(m_AniTime, OnClose);
 		}

@@ -49,9 +49,15 @@ public class MsgPopFullWidth : BaseMsgPop, I_ClickBack
         switch (btnType)
         {
             case E_MsgPopBtnType.Ok:
+                ret.GetChild(Data.BtnOk).gameObject.SetActive(true);
                 ret.GetChild(Data.BtnCancel).gameObject.SetActive(false);
                 break;
             case E_MsgPopBtnType.Double:
+                ret.GetChild(Data.BtnOk).gameObject.SetActive(true);
+                ret.GetChild(Data.BtnCancel).gameObject.SetActive(true);
+                break;
+            case E_MsgPopBtnType.Cancel:
+                ret.GetChild(Data.BtnOk).gameObject.SetActive(false);
                 ret.GetChild(Data.BtnCancel).gameObject.SetActive(true);
                 break;
             default:

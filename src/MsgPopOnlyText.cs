@@ -59,7 +59,7 @@ public class MsgPopOnlyText : BaseMsgPop
                 break;
             case E_MsgShowMode.RightToLeft:
                 {
-                    popupMsg.transform.position +=
+                    popupMsg.transform.localPosition +=
                         new Vector3(
                             (UnitySingleton<UiManager>.Instance.CanvasRect.rect.width + popupMsg.RectTrans.rect.width) / 2,
                             0);
@@ -82,7 +82,7 @@ public class MsgPopOnlyText : BaseMsgPop
     }
     public static MsgPopOnlyText Set(string content,Transform parent, Vector2 offset, float time = 3, float aniTime = 0.3f, E_MsgShowMode showMode = E_MsgShowMode.Null)
     {
-        var ret = Set(content,Vector2.zero,time,aniTime,showMode);
+        var ret = Set(content,offset,time,aniTime,showMode);
         ret.transform.SetParent(parent);
         ret.transform.localPosition = offset;
         return ret;

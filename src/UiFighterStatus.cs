@@ -116,7 +116,7 @@ public class UiFighterStatus : UiBase
             Fighter fighter = UnitySingleton<FightManager>.Instance.GetFighter(pair.Key);
             if (fighter == null)
             {
-                return;
+                continue;
             }
             SetUiPos(fighter, pair.Value);
         }

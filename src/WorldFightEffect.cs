@@ -59,6 +59,11 @@ public class WorldFightEffect : MonoBehaviour
         });
         foreach (var card in data.Target)
         {
+            // As in the melee effect, a card without a fighter view gets no line.
+            if (FightManager.Instance.GetFighter(data.Actor[0]) == null || FightManager.Instance.GetFighter(card) == null)
+            {
+                continue;
+            }
             GameObject go = Instantiate(m_PrefebLine);
             LineRenderer line = go.GetComponent<LineRenderer>();
             // m_BoolValue picks white or black lines, and both fade from alpha 0.8 at the actor to

@@ -55,7 +55,7 @@ public class WorldFighterInfo : MyCore.UguiExtend
             Fighter fighter = MyCore.UnitySingleton<FightManager>.Instance.GetFighter(info.Key);
             if (fighter == null)
             {
-                return;
+                continue;
             }
             SetUiPosScale(fighter, info.Value);
         }

@@ -16,16 +16,17 @@ namespace MyCardCore
 
         public virtual void SendEvent(EventData data)
         {
-            try
+            // A copy, as a power may change its holder's powers while the event runs.
+            foreach (var power in new List<Power>(m_DicPower.Values))
             {
-                foreach (var power in m_DicPower.Values)
+                try
                 {
                     power.SendEvent(data);
                 }
-            }
-            catch (Exception)
-            {
-
+                catch (Exception e)
+                {
+                    CoreTool.LogError(e);
+                }
             }
         }
 

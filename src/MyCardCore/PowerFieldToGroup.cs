@@ -37,7 +37,7 @@ namespace MyCardCore
                     }
                 }
 
-                isOn = (targetPlayerEntity.FieldLevelSum> targetPlayerEntity.Level) || (m_PlayerEntity.FieldLevelSum > targetPlayerEntity.Level);
+                isOn = (targetPlayerEntity.FieldLevelSum> targetPlayerEntity.Level) || (m_PlayerEntity.FieldLevelSum > m_PlayerEntity.Level);
             }
             else
             {

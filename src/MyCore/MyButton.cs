@@ -140,6 +140,8 @@ namespace MyCore
             m_OnDown?.RemoveAllListeners();
             m_OnUp?.RemoveAllListeners();
             m_OnLongDown?.RemoveAllListeners();
+            m_OnExit?.RemoveAllListeners();
+            m_OnEnter?.RemoveAllListeners();
         }
 
         void IDropHandler.OnDrop(PointerEventData eventData)

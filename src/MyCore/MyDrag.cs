@@ -1,6 +1,7 @@
 /*
  * Forwards Unity's pointer drag callbacks into three MyEventPro events, and each one is raised
- * only while EnableDrag is true. Awake creates the events and subscribes the built-in handlers.
+ * only while EnableDrag is true, the end also for a drag that began before it was turned off.
+ * Awake creates the events and subscribes the built-in handlers.
  * The drag handler moves this transform by the pointer delta. The begin and end handlers keep the
  * IsDrag flag current. Other code adds listeners through the OnDrag, OnBeginDrag and OnEndDrag
  * properties. EnableDefaultMove adds or removes the built-in move handler.
@@ -88,7 +89,10 @@ namespace MyCore
             m_onDragEvent = new MyEventPro<PointerEventData>();
             m_OnBeginDrag = new MyEventPro<PointerEventData>();
             m_OnEndDrag = new MyEventPro<PointerEventData>();
-            m_onDragEvent.AddListener(More);
+            if (m_EnableDefaultMove)
+            {
+                m_onDragEvent.AddListener(More);
+            }
             m_OnBeginDrag.AddListener(BeginDrag);
             m_OnEndDrag.AddListener(EndDrag);
         }
@@ -127,7 +131,8 @@ namespace MyCore
 
         void IEndDragHandler.OnEndDrag(PointerEventData eventData)
         {
-            if (m_EnableDrag)
+            // A drag that began ends even if EnableDrag was turned off meanwhile.
+            if (m_EnableDrag || m_IsDrag)
             {
                 m_OnEndDrag.Invoke(eventData);
             }

@@ -2,8 +2,9 @@
  * Lays out UguiExtend items in one horizontal row centred on this RectTransform. The item scale
  * comes from the panel height divided by the item rect height. When the row is wider than the
  * panel, a gap scale below 1 shrinks both the item size and the spacing, each raised to its own
- * exponent. Slot positions are cached per item count and cleared when the gap or item rect
- * changes. RefreshPanel reparents and scales every item, then tweens it to its slot over MoveTiem.
+ * exponent. Slot positions are cached per item count and cleared when the gap, the item rect or
+ * the panel's size changes. RefreshPanel reparents and scales every item, then tweens it to its
+ * slot over MoveTiem.
  * Awake must run before any other member is used.
  */
 using System.Collections;
@@ -114,7 +115,9 @@ namespace MyCore
 
         void OnRectTransformDimensionsChange()
         {
-            // Items are reapplied only when the size change actually altered the gap scale.
+            // A new height rescales the items and their cached slots; the items are reapplied once
+            // more when the size change also altered the gap scale.
+            ResetDicPos();
             if (RefreshGapScale())
             {
                 RefreshPanel();

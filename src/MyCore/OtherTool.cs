@@ -182,7 +182,7 @@ namespace MyCore
             {
                 T temp = list[0];
                 list.RemoveAt(0);
-                list.Insert(UnityEngine.Random.Range(0, list.Count), temp);
+                list.Insert(UnityEngine.Random.Range(0, list.Count + 1), temp);
             }
         }
 

@@ -188,6 +188,17 @@ namespace MyCard.Tests
         }
 
         [Fact]
+        public void BothReadyShufflesTheGroupsSoAnyCardCanEndLast()
+        {
+            var last = Enumerable.Range(1, 20).Select(seed =>
+            {
+                UnityEngine.Random.InitState(seed);
+                return Start(Enumerable.Range(0, 10).Select(i => C("c" + i)).ToArray()).Z(My, Group).Last().m_Data.Name;
+            });
+            Assert.True(last.Distinct().Count() > 1);
+        }
+
+        [Fact]
         public void FieldLevelEqualToLoseCountAtOwnTurnIsFullWin()
         {
             var s = Start(new[] { C("k", 3) }, lose: 3);

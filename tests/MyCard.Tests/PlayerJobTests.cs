@@ -417,6 +417,9 @@ click BtnField
 click BtnCancel
 click BtnPlay
 click Card(Clone)
+click Card(Clone)
+show ActControll
+click Card(Clone)
 click BtnThrow
 click Card(Clone)
 click BtnThrow
@@ -449,16 +452,17 @@ show
 click BtnBack
 show Main");
             Assert.Contains("UIMain(Clone)", s[1]);
-            Assert.Contains("Level \"3\"", s[2]);
-            Assert.Contains("HaveNum \"1\"", s[2]);
-            Assert.Contains("My/Msg \"开始行动\"", s[3]);
-            Assert.Contains("PoolNum \"1\"", s[3]);
+            Assert.DoesNotContain("BtnThrow", s[2]);
+            Assert.Contains("Level \"3\"", s[3]);
+            Assert.Contains("HaveNum \"1\"", s[3]);
+            Assert.Contains("My/Msg \"开始行动\"", s[4]);
+            Assert.Contains("PoolNum \"1\"", s[4]);
             foreach (var t in new[] { "My/Info/LevelBox/Level \"4\"", "My/Info/FieldLevelSumBox/FieldLevelSum \"2\"", "My/Info/HaveBox/HaveNum \"1\"", "My/Info/PoolBox/PoolNum \"0\"", "New Game Object[1]/Fighter(Clone) image c18" })
-                Assert.Contains(t, s[4]);
-            Assert.Contains("PowerCool \"4\"", s[5]);
-            Assert.Contains("UIWinner(Clone)/Lose/Info \"死而后已\"", s[6]);
-            Assert.Contains("music: Lose", s[6]);
-            Assert.Contains("UIMain(Clone)", s[7]);
+                Assert.Contains(t, s[5]);
+            Assert.Contains("PowerCool \"4\"", s[6]);
+            Assert.Contains("UIWinner(Clone)/Lose/Info \"死而后已\"", s[7]);
+            Assert.Contains("music: Lose", s[7]);
+            Assert.Contains("UIMain(Clone)", s[8]);
             Assert.Equal(8, (int)Save(d, "CharaterSave")[0]["gf"]);
         }
 

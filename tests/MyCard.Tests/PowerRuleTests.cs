@@ -71,11 +71,11 @@ namespace MyCard.Tests
         }
 
         [Fact]
-        public void FieldToGroupSendsBothFieldsButVirtualsToTheGroupsOnlyWhenFieldLevelBeatsEnemyLevel()
+        public void FieldToGroupSendsBothFieldsButVirtualsToTheGroupsOnlyWhenAFieldLevelBeatsItsOwnLevel()
         {
             var s = Start(new[] { C("b", 2, pow: "封号"), C("m"), C("c", 1) }, new[] { C("x"), C("v") });
             CardEntity b = s.F("b").On(), m = s.F("m").On(), x = s.F("x", Enemy).On(), v = s.F("v", Enemy).Virt();
-            foreach (var c in s.Z(Enemy, Group).Take(2).ToList()) c.Put(Death);
+            foreach (var c in s.Z(My, Group).Take(2).Concat(s.Z(Enemy, Group).Take(3)).ToList()) c.Put(Death);
             b.Use("封号");
             Assert.Equal((Field, Field), (b.m_Pos, x.m_Pos));
             s.F("c").On(false);
