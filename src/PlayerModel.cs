@@ -147,7 +147,7 @@ public class PlayerModel : Singleton<PlayerModel>
     /// <summary>
     /// 上次签到时间
     /// </summary>
-    public string LastDayAwark
+    public string LastDayAward
     {
         get => m_Playerdata.lastDayAwark;
         set

@@ -40,11 +40,11 @@ public class UIShop : UiBase,I_ClickBack
 		}
 		PageChange();
 		GameTool.AddComponent<UguiExtend>(transform, Data.BtnLeft).MyButton.OnClick.AddListener(PageUP);
-		GameTool.AddComponent<UguiExtend>(transform, Data.BtnRight).MyButton.OnClick.AddListener(PageDwon);
+		GameTool.AddComponent<UguiExtend>(transform, Data.BtnRight).MyButton.OnClick.AddListener(PageDown);
 		GetChild(Data.BtnBack).MyButton.OnClick.AddListener(ClickBack);
 	}
 
-	private void PageDwon()
+	private void PageDown()
 	{
 		if((float)Singleton<ShopModel>.Instance.m_ListId.Count / (float)m_aPageNum > m_pageIndex)
 		{

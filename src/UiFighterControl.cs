@@ -12,7 +12,7 @@ public class UiFighterControl : UiBase
     {
         public const float tweenTime = 0.2f;
         public const string Close = "Close";
-        public const string FighterControllor = "FighterControl";
+        public const string FighterControl = "FighterControl";
         public const string BtnDefend = "BtnDefend";
         public const string BtnUnDefend = "BtnUnDefend";
         public const string BtnUnlock = "BtnUnlock";
@@ -28,7 +28,7 @@ public class UiFighterControl : UiBase
         public const string Die = "BtnDie";
     }
 
-    UguiExtend m_FighetControl;
+    UguiExtend m_FighterControl;
     Fighter m_Fighter;
     CardEntity m_Card;
     bool m_IsAction;
@@ -39,7 +39,7 @@ public class UiFighterControl : UiBase
     protected override void OnAwake()
     {
         base.OnAwake();
-        m_FighetControl = GetChild(Data.FighterControllor);
+        m_FighterControl = GetChild(Data.FighterControl);
         m_ShowCard = Instantiate(CoreTool.Load<GameObject>("UguiPrefab/Card"), this).AddComponent<UguiCard>();
         m_ShowCard.NormalAlpha = 0.9f;
         m_ShowCard.SetActive(false, true);
@@ -53,10 +53,10 @@ public class UiFighterControl : UiBase
         GetChild(Data.BtnRight).MyButton.OnClick.AddListener(ClickRight);
         GetChild(Data.BtnOk).MyButton.OnClick.AddListener(ClickMoveOk);
 
-        m_FighetControl.transform.localScale = Vector3.zero;
-        m_FighetControl.SetDoScale(1, 0.2f);
-        m_FighetControl.TweenerScale.Pause();
-        m_FighetControl.TweenerScale.SetEase(Ease.OutQuart);
+        m_FighterControl.transform.localScale = Vector3.zero;
+        m_FighterControl.SetDoScale(1, 0.2f);
+        m_FighterControl.TweenerScale.Pause();
+        m_FighterControl.TweenerScale.SetEase(Ease.OutQuart);
         GetChild(Data.Close).MyButton.OnClick.AddListener(CloseControl);
 
         FightReset();
@@ -147,10 +147,10 @@ public class UiFighterControl : UiBase
             return;
         }
         m_Card = m_Fighter.CardEntity;
-        m_FighetControl.transform.position = Camera.main.WorldToScreenPoint(fighter.transform.position + new Vector3(0f, 0.88f, 0f));
-        m_FighetControl.TweenerScale.PlayForward();
+        m_FighterControl.transform.position = Camera.main.WorldToScreenPoint(fighter.transform.position + new Vector3(0f, 0.88f, 0f));
+        m_FighterControl.TweenerScale.PlayForward();
         GetChild(Data.Close).SetActive(true, true);
-        GetChild(Data.FighterControllor).SetActive(true, true);
+        GetChild(Data.FighterControl).SetActive(true, true);
         m_MoveOffset = 0;
         GetChild(Data.DirImg).transform.localPosition = Vector3.zero;
         RefreshView();
@@ -236,7 +236,7 @@ public class UiFighterControl : UiBase
 
     void CloseControl()
     {
-        m_FighetControl.TweenerScale.PlayBackwards();
+        m_FighterControl.TweenerScale.PlayBackwards();
         m_Fighter = null;
         GetChild(Data.Close).SetActive(false, true);
         EventDispatcher.TriggerEvent(E_Message.CloseSelectTarget);
@@ -244,7 +244,7 @@ public class UiFighterControl : UiBase
     void FightReset()
     {
         CloseControl();
-        GetChild(Data.FighterControllor).SetActive(false, true);
+        GetChild(Data.FighterControl).SetActive(false, true);
         m_IsAction = false;
         m_Pause = 0;
     }
@@ -334,12 +334,12 @@ public class UiFighterControl : UiBase
 
     void ClickMoveOk()
     {
-        int reveser = UnitySingleton<FightManager>.Instance.m_DicFighterLayout[E_Player.My].m_Items.Count - 1 - m_MoveIndex;
+        int reverseIndex = UnitySingleton<FightManager>.Instance.m_DicFighterLayout[E_Player.My].m_Items.Count - 1 - m_MoveIndex;
         var data = new EventData()
         {
             m_Player = E_Player.My,
             m_PlayerAct = E_PlayerAct.Move,
-            m_IntValue = reveser
+            m_IntValue = reverseIndex
         };
         data.Actor.Add(m_Fighter.CardEntity);
         QuickMsg.TriggerPlayerEvent(data);

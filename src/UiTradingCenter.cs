@@ -93,7 +93,7 @@ public class UiTradingCenter : UiBase,I_ClickBack
 			m_MsgPop.Close();
 		}
 		string s = null;
-		string lastDay = Singleton<PlayerModel>.Instance.LastDayAwark;
+		string lastDay = Singleton<PlayerModel>.Instance.LastDayAward;
 		if(string.IsNullOrEmpty(lastDay) || lastDay != date)
 		{
 			int rand = UnityEngine.Random.Range(0, 10000);
@@ -116,7 +116,7 @@ public class UiTradingCenter : UiBase,I_ClickBack
 			}
 			s = string.Format(s, date, reward);
 			Singleton<PlayerModel>.Instance.Money += reward;
-			Singleton<PlayerModel>.Instance.LastDayAwark = date;
+			Singleton<PlayerModel>.Instance.LastDayAward = date;
 		}
 		else
 		{

@@ -51,11 +51,11 @@ namespace MyCore
                 m_EnableDefaultMove = value;
                 if (m_EnableDefaultMove)
                 {
-                    m_onDragEvent.AddListener(More);
+                    m_onDragEvent.AddListener(Move);
                 }
                 else
                 {
-                    m_onDragEvent.RemoveListener(More);
+                    m_onDragEvent.RemoveListener(Move);
                 }
             }
         }
@@ -91,7 +91,7 @@ namespace MyCore
             m_OnEndDrag = new MyEventPro<PointerEventData>();
             if (m_EnableDefaultMove)
             {
-                m_onDragEvent.AddListener(More);
+                m_onDragEvent.AddListener(Move);
             }
             m_OnBeginDrag.AddListener(BeginDrag);
             m_OnEndDrag.AddListener(EndDrag);
@@ -113,7 +113,7 @@ namespace MyCore
         /// Translate defaults to the transform's own space. For example, a delta of (5, -2) moves
         /// the object 5 units along its local x axis and 2 units down its local y axis.
         /// </summary>
-        void More(PointerEventData eventData)
+        void Move(PointerEventData eventData)
         {
             transform.Translate(eventData.delta);
         }

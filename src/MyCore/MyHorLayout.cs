@@ -4,7 +4,7 @@
  * panel, a gap scale below 1 shrinks both the item size and the spacing, each raised to its own
  * exponent. Slot positions are cached per item count and cleared when the gap, the item rect or
  * the panel's size changes. RefreshPanel reparents and scales every item, then tweens it to its
- * slot over MoveTiem.
+ * slot over MoveTime.
  * Awake must run before any other member is used.
  */
 using System.Collections;
@@ -25,9 +25,9 @@ namespace MyCore
         /// </summary>
         private Dictionary<int, List<Vector2>> m_DicPos;
         private float m_GapOffset;
-        private float m_MoveTiem;
+        private float m_MoveTime;
         RectTransform m_Rect;
-        private float heightScalForce = 1;
+        private float heightScaleForce = 1;
         private float widthScaleForce = 1;
         private float gapScaleForce = 1;
         Rect m_ItemRect;
@@ -71,11 +71,11 @@ namespace MyCore
         /// <summary>
         /// 动画时间
         /// </summary>
-        public float MoveTiem
+        public float MoveTime
         {
 
-            get => m_MoveTiem;
-            set => m_MoveTiem = value;
+            get => m_MoveTime;
+            set => m_MoveTime = value;
         }
         public Rect ItemRect
         {
@@ -107,7 +107,7 @@ namespace MyCore
         {
             // Example: a panel height of 200 and an item height of 100 with force 1 give a scale
             // of 2. With force 0.5 the scale is about 1.414.
-            float itemScale = Mathf.Pow(m_Rect.rect.height / m_ItemRect.height, heightScalForce);
+            float itemScale = Mathf.Pow(m_Rect.rect.height / m_ItemRect.height, heightScaleForce);
             ItemScale = new Vector3(itemScale, itemScale, 1);
             m_DicPos.Clear();
             RefreshPanel();
@@ -137,20 +137,20 @@ namespace MyCore
 
         }
 
-        public void SetLayout(GameObject itemPrefab, float gapOffset = 0, float heightScalForce = 1f,
+        public void SetLayout(GameObject itemPrefab, float gapOffset = 0, float heightScaleForce = 1f,
             float widthScaleForce = 1, float gapScaleForce = 1)
         {
             // The fields are set directly so the cache is rebuilt once here, not once per setter.
             m_GapOffset = gapOffset;
             m_ItemRect = itemPrefab.GetComponent<RectTransform>().rect;
             this.widthScaleForce = widthScaleForce;
-            this.heightScalForce = heightScalForce;
+            this.heightScaleForce = heightScaleForce;
             this.gapScaleForce = gapScaleForce;
             ResetDicPos();
         }
         public void SetDoTween(float moveTime)
         {
-            MoveTiem = moveTime;
+            MoveTime = moveTime;
         }
         public bool Add(UguiExtend ex)
         {
@@ -221,7 +221,7 @@ namespace MyCore
                 // a scale of 1.25, and gapScaleForce applies the same shrink to the cached slot.
                 m_Items[i].transform.localScale = ItemScale * Mathf.Pow(m_GapScale,widthScaleForce);
                 var pos = ItemPos[i] * Mathf.Pow(m_GapScale,gapScaleForce);
-                (m_Items[i] as UguiExtend).SetDoLocalMove(pos, m_MoveTiem);
+                (m_Items[i] as UguiExtend).SetDoLocalMove(pos, m_MoveTime);
             }
         }
     }

@@ -163,7 +163,7 @@ namespace MyCore
             return (R)Enum.Parse(typeof(R), enumItem);
         }
 
-        public static Type ToTpye(this string className)
+        public static Type ToType(this string className)
         {
             Type target = System.Reflection.Assembly.GetExecutingAssembly().GetType(className);
             if (target == null)
