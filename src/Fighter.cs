@@ -105,9 +105,9 @@ public class Fighter : UguiExtend
         });
         //向UI发送战斗记分牌信息
         EventDispatcher.TriggerEvent(E_Message.FighterInfoAdd, m_cardEntity);
-        // Applies the card's current IsHideview, so a card that appears while hidden shows the
+        // Applies the card's current IsHideView, so a card that appears while hidden shows the
         // effect at once.
-        HideEffect(m_cardEntity.IsHideview);
+        HideEffect(m_cardEntity.IsHideView);
     }
     public void Die()
     {

@@ -114,7 +114,7 @@ public class UiFighterControl : UiBase
 
     void LongDownFighter(Fighter fighter)
     {
-        if (fighter.CardEntity.m_Data == null || (fighter.CardEntity.IsHideview && fighter.CardEntity.m_Player != E_Player.My))
+        if (fighter.CardEntity.m_Data == null || (fighter.CardEntity.IsHideView && fighter.CardEntity.m_Player != E_Player.My))
             return;
 
         m_IsShowCard = true;

@@ -114,7 +114,7 @@ public class WorldFighterInfo : MyCore.UguiExtend
             ex = m_infoPool.New();
             m_dicInfos[card] = ex;
             SetUiPosScale(fighter, ex);
-            if (card.IsHideview)
+            if (card.IsHideView)
             {
                 CardInfoHide(ex);
             }

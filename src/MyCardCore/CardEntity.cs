@@ -61,7 +61,7 @@ namespace MyCardCore
 
        public bool m_IsPlayer;
        private bool m_IsHideView;
-       public bool IsHideview { get => m_IsVirtual; }
+       public bool IsHideView { get => m_IsVirtual; }
        public bool m_IsVirtual;
        public void UpdateViewStatus()
        {

@@ -86,7 +86,7 @@ namespace MyCardCore
         /// 判断失败
         /// </summary>
         /// <returns></returns>
-        public bool JudegLose()
+        public bool JudgeLose()
         {
             if (Level > m_LoseCount || FieldLevelSum > m_LoseCount)
             {

@@ -70,7 +70,7 @@ namespace MyCardCore
 
         
 
-        public PlayerEntity EnemeyPlayerEntity { get => m_System.m_DicPlayerEntity[m_System.GetInversePlayer(m_Player)]; }
+        public PlayerEntity EnemyPlayerEntity { get => m_System.m_DicPlayerEntity[m_System.GetInversePlayer(m_Player)]; }
         public string m_NowPowerName;
         #region  PowerEvent
 

@@ -18,26 +18,26 @@ namespace MyCardCore
                 return;
             }
 
-            List<CardEntity> tempList = new List<CardEntity>();
-            tempList.AddRange(m_PlayerEntity.m_DicCard[E_CardPos.Field]);
-            tempList.AddRange(EnemeyPlayerEntity.m_DicCard[E_CardPos.Field]);
-            for(int i=tempList.Count-1;i>=0;i--)
+            List<CardEntity> targetList = new List<CardEntity>();
+            targetList.AddRange(m_PlayerEntity.m_DicCard[E_CardPos.Field]);
+            targetList.AddRange(EnemyPlayerEntity.m_DicCard[E_CardPos.Field]);
+            for(int i=targetList.Count-1;i>=0;i--)
             {
-                if (tempList[i].m_IsVirtual)
+                if (targetList[i].m_IsVirtual)
                 {
-                    tempList.RemoveAt(i);
+                    targetList.RemoveAt(i);
                 }
             }
 
             EventData eventData = new EventData { m_MsgPos = E_MsgPos.Actor, m_Text = m_NowPowerName, m_BoolValue = true };
             eventData.Actor.Add(m_Card);
             //播报
-            eventData.Target.AddRange(tempList);
+            eventData.Target.AddRange(targetList);
             SendEventOnlyView(eventData);
 
             m_Card.TagRemore(E_FighterStatus.Active);
             int value = 2;
-            foreach (CardEntity card in tempList)
+            foreach (CardEntity card in targetList)
             {
                 //每张牌增加2生命
                 card.AddAlive(value);

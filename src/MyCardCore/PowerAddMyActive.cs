@@ -57,7 +57,7 @@ namespace MyCardCore
             if (data.JudgeCardAdd(E_CardPos.Field,m_Card))
             {
                 //对方场上数量大于我方数量的情况下，拥有主动行动
-                if(m_PlayerEntity.m_DicCard[E_CardPos.Field].Count >= EnemeyPlayerEntity.m_DicCard[E_CardPos.Field].Count)
+                if(m_PlayerEntity.m_DicCard[E_CardPos.Field].Count >= EnemyPlayerEntity.m_DicCard[E_CardPos.Field].Count)
                 {
                     return;
                 }

@@ -16,7 +16,7 @@ namespace MyCardCore
             {
                 EventData eventData = new EventData { m_MsgPos = E_MsgPos.Actor, m_Text = powerName, m_BoolValue = true };
                 eventData.Actor.Add(m_Card);
-                eventData.Target.Add(EnemeyPlayerEntity.m_PlayerCard);
+                eventData.Target.Add(EnemyPlayerEntity.m_PlayerCard);
                 SendEventOnlyView(eventData);
 
                 m_Card.TagRemore(E_FighterStatus.Active);

@@ -39,7 +39,7 @@ namespace MyCardCore
             m_Card.TagRemore(E_FighterStatus.Active);
             EventData eventData = new EventData { m_MsgPos = E_MsgPos.Actor, m_Text = powerName, m_BoolValue = isOn };
             eventData.Actor.Add(m_Card);
-            eventData.Target.Add(EnemeyPlayerEntity.m_PlayerCard);
+            eventData.Target.Add(EnemyPlayerEntity.m_PlayerCard);
             SendEventOnlyView(eventData);
 
             if (!isOn)
