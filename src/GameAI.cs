@@ -342,7 +342,7 @@ public class GameAi
                     E_PowerTarget target = CardDataModel.Instance.GetPowerData(power).target;
                     CardEntity tar = null;
                     bool go = false;
-                    List<CardEntity> temp = new List<CardEntity>();
+                    List<CardEntity> targets = new List<CardEntity>();
                     switch (target)
                     {
                         case E_PowerTarget.None:
@@ -353,12 +353,12 @@ public class GameAi
                             {
                                 if (!item2.TagHave(E_FighterStatus.CallVirtual)) 
                                 {
-                                    temp.Add(item2);
+                                    targets.Add(item2);
                                 }
                             }                          
-                            if (temp.Count > 0)
+                            if (targets.Count > 0)
                             {
-                                tar = temp[UnityEngine.Random.Range(0, temp.Count)];
+                                tar = targets[UnityEngine.Random.Range(0, targets.Count)];
                                 go = true;
                             }
                             break;
@@ -367,12 +367,12 @@ public class GameAi
                             {
                                 if (!item2.TagHave(E_FighterStatus.CallVirtual))
                                 {
-                                    temp.Add(item2);
+                                    targets.Add(item2);
                                 }
                             }
-                            if (temp.Count > 0)
+                            if (targets.Count > 0)
                             {
-                                tar = temp[UnityEngine.Random.Range(0, temp.Count)];
+                                tar = targets[UnityEngine.Random.Range(0, targets.Count)];
                                 go = true;
                             }
                             break;
@@ -412,8 +412,8 @@ public class GameAi
             return false;
         }
         CardEntity max = null;
-        Dictionary<CardEntity, List<CardEntity>> AaK = new Dictionary<CardEntity, List<CardEntity>>();
-        Dictionary<CardEntity, List<CardEntity>> AaA = new Dictionary<CardEntity, List<CardEntity>>();//非死亡攻击
+        Dictionary<CardEntity, List<CardEntity>> killTargets = new Dictionary<CardEntity, List<CardEntity>>();
+        Dictionary<CardEntity, List<CardEntity>> safeTargets = new Dictionary<CardEntity, List<CardEntity>>();//非死亡攻击
         foreach (CardEntity item in m_MyDicCard[E_CardPos.Field])
         {
             if (!item.TagHave(E_FighterStatus.Active)&& !item.TagHave(E_FighterStatus.Defender))//行动了
@@ -424,8 +424,8 @@ public class GameAi
             {
                 max = item;
             }
-            AaK.Add(item, new List<CardEntity>());
-            AaA.Add(item, new List<CardEntity>());
+            killTargets.Add(item, new List<CardEntity>());
+            safeTargets.Add(item, new List<CardEntity>());
             foreach (CardEntity enemy in m_EnemyDicCard[E_CardPos.Field])
             {
                 if (enemy.TagHave(E_FighterStatus.CallVirtual)) //虚张
@@ -434,37 +434,37 @@ public class GameAi
                 }
                 if (item.Alive > enemy.Atk)
                 {
-                    AaA[item].Add(enemy);
+                    safeTargets[item].Add(enemy);
                     if (item.Atk >= enemy.Alive)
                     {
-                        AaK[item].Add(enemy);
+                        killTargets[item].Add(enemy);
                     }
                 }
             }
-            if (AaK[item].Count == 0)
+            if (killTargets[item].Count == 0)
             {
-                AaK.Remove(item);
+                killTargets.Remove(item);
             }
-           if (AaA[item].Count == 0)
+           if (safeTargets[item].Count == 0)
             {
-                AaA.Remove(item);
+                safeTargets.Remove(item);
             }
         }
         if (max == null) { return false; }
 
         var EnemAtk = max.Atk - EnemyInfoValue[E_PlayerValue.Atk];
         var EnemAlive = (m_EnemyDicCard[E_CardPos.Group].Count + m_EnemyDicCard[E_CardPos.Hand].Count);
-        bool change=false;
-        bool r2 = false;
-        bool r3 = false;
+        bool lethal=false;
+        bool survivesBack = false;
+        bool fieldAhead = false;
         if (EnemAtk > 0 && EnemAlive > 0)
         {
-            change= (EnemAtk + EnemyInfoValue[E_PlayerValue.Level] > EnemyInfoValue[E_PlayerValue.LoseCount]) && !(EnemAlive < EnemAtk);
-            r2 = (max.Alive > EnemyInfoValue[E_PlayerValue.Atk]);
-            r3=(m_MyDicCard[E_CardPos.Field].Count > m_EnemyDicCard[E_CardPos.Field].Count && m_EnemyDicCard[E_CardPos.Field].Count < 3 && !(MyInfoValue[E_PlayerValue.Level] + 1 > MyInfoValue[E_PlayerValue.LoseCount]));
+            lethal= (EnemAtk + EnemyInfoValue[E_PlayerValue.Level] > EnemyInfoValue[E_PlayerValue.LoseCount]) && !(EnemAlive < EnemAtk);
+            survivesBack = (max.Alive > EnemyInfoValue[E_PlayerValue.Atk]);
+            fieldAhead=(m_MyDicCard[E_CardPos.Field].Count > m_EnemyDicCard[E_CardPos.Field].Count && m_EnemyDicCard[E_CardPos.Field].Count < 3 && !(MyInfoValue[E_PlayerValue.Level] + 1 > MyInfoValue[E_PlayerValue.LoseCount]));
         }
                
-        if (change )
+        if (lethal )
         {         
             if (FighterUnlock(max))
             {
@@ -472,27 +472,27 @@ public class GameAi
                 return true;              
             }
         }
-        if (AaK.Count > 0)
+        if (killTargets.Count > 0)
         {
-            var ram = new List<CardEntity>(AaK.Keys)[UnityEngine.Random.Range(0, AaK.Count)];
-            var list = AaK[ram];
+            var ram = new List<CardEntity>(killTargets.Keys)[UnityEngine.Random.Range(0, killTargets.Count)];
+            var list = killTargets[ram];
             if (FighterUnlock(ram))
             {
                 QuickMsg.TriggerPlayerEvent(E_PlayerAct.Attack, ram, list[UnityEngine.Random.Range(0, list.Count)]);
                 return true;
             }
         }
-        if (AaA.Count > 0 && GameTool.GetRandomResult(25))
+        if (safeTargets.Count > 0 && GameTool.GetRandomResult(25))
         {
-            var ram = new List<CardEntity>(AaA.Keys)[UnityEngine.Random.Range(0, AaA.Count)];
-            var list = AaA[ram];
+            var ram = new List<CardEntity>(safeTargets.Keys)[UnityEngine.Random.Range(0, safeTargets.Count)];
+            var list = safeTargets[ram];
             if (FighterUnlock(ram))
             {
                 QuickMsg.TriggerPlayerEvent(E_PlayerAct.Attack, ram, list[UnityEngine.Random.Range(0, list.Count)]);
                 return true;
             }
         }
-        if (r2||r3)
+        if (survivesBack||fieldAhead)
         {
             if (FighterUnlock(max))
             {
@@ -570,10 +570,10 @@ public class GameAi
         }
         if (enemyCallVirtual.Count>0)
         {
-            CardEntity tar = UnityEngine.Random.Range(0, 2) == 0 ? max : minAlive;
-            if (FighterUnlock(tar))
+            CardEntity attacker = UnityEngine.Random.Range(0, 2) == 0 ? max : minAlive;
+            if (FighterUnlock(attacker))
             {
-                QuickMsg.TriggerPlayerEvent(E_PlayerAct.Attack,tar, enemyCallVirtual[UnityEngine.Random.Range(0, enemyCallVirtual.Count)]);
+                QuickMsg.TriggerPlayerEvent(E_PlayerAct.Attack,attacker, enemyCallVirtual[UnityEngine.Random.Range(0, enemyCallVirtual.Count)]);
                 return true;
             }
         }

@@ -52,7 +52,7 @@ public class GameAiPro : GameAi
                 bool canUsePower = false;
                 // In the target-typed cases canUsePower is never set inside the switch, so such a
                 // power is usable exactly when this list ends up non-empty.
-                List<CardEntity> targetframe = new List<CardEntity>();
+                List<CardEntity> targets = new List<CardEntity>();
                 switch (targetType)
                 {
                     // None powers take no target. Each key fragment maps to a board condition on
@@ -134,11 +134,11 @@ public class GameAiPro : GameAi
                                 {
                                     continue;
                                 }
-                                if (targetframe.Count == 0 || targetframe[0].Life-targetframe[0].Alive
+                                if (targets.Count == 0 || targets[0].Life-targets[0].Alive
                                     < fighter.Life-fighter.Alive)
                                 {
-                                    targetframe.Clear();
-                                    targetframe.Add(fighter);
+                                    targets.Clear();
+                                    targets.Add(fighter);
                                 }
                             }
                             // This break leaves the switch, so the general own-fighter list below
@@ -155,7 +155,7 @@ public class GameAiPro : GameAi
                             {
                                 continue;
                             }
-                            targetframe.Add(fighter);
+                            targets.Add(fighter);
                         }
 
                         break;
@@ -171,7 +171,7 @@ public class GameAiPro : GameAi
                                 {
                                     continue;
                                 }
-                                targetframe.Add(fighter);
+                                targets.Add(fighter);
                             }
                             break;
                         }
@@ -182,7 +182,7 @@ public class GameAiPro : GameAi
                             {
                                 if (fighter.TagHave(E_FighterStatus.CallVirtual))
                                 {
-                                    targetframe.Add(fighter);
+                                    targets.Add(fighter);
                                 }
                             }
                             break;
@@ -197,10 +197,10 @@ public class GameAiPro : GameAi
                                 {
                                     continue;
                                 }
-                                if (targetframe.Count == 0 || targetframe[0].Alive < fighter.Alive)
+                                if (targets.Count == 0 || targets[0].Alive < fighter.Alive)
                                 {
-                                    targetframe.Clear();
-                                    targetframe.Add(fighter);
+                                    targets.Clear();
+                                    targets.Add(fighter);
                                 }
                             }
                             break;
@@ -215,7 +215,7 @@ public class GameAiPro : GameAi
                                 {
                                     continue;
                                 }
-                                targetframe.Add(fighter);
+                                targets.Add(fighter);
                             }
                             break;
                         }
@@ -228,7 +228,7 @@ public class GameAiPro : GameAi
                             {
                                 continue;
                             }
-                            targetframe.Add(fighter);
+                            targets.Add(fighter);
                         }
                         break;
                     // Only keys matching the listed fragment fill candidates here, taken from
@@ -243,17 +243,17 @@ public class GameAiPro : GameAi
                                 {
                                     continue;
                                 }
-                                targetframe.Add(fighter);
+                                targets.Add(fighter);
                             }
                         }
                         
                         break;
                 }
-                if (targetframe.Count > 0)
+                if (targets.Count > 0)
                 {
                     // The int overload of Random.Range excludes its upper bound, so the index runs
                     // from 0 to Count - 1.
-                    targetSingle = targetframe[Random.Range(0, targetframe.Count)];
+                    targetSingle = targets[Random.Range(0, targets.Count)];
                     canUsePower = true;
                 }
                 // FighterUnlock runs only once canUsePower holds, and if it fails the loop moves

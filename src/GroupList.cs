@@ -113,8 +113,8 @@ public class GroupList : UguiExtend
     {
         var group = Singleton<CardGroupModel>.Instance.AllGroups[m_GroupIndex];
         var str = m_HaveStrB[id];
-        int key = str.ToString().IndexOf("/");
-        str.Remove(0, key);
+        int slashIndex = str.ToString().IndexOf("/");
+        str.Remove(0, slashIndex);
         str.Insert(0, group.GetCardNum(id));
         m_DicInfo[id].ChangeText("Have/ValueBg/Value", str.ToString());
 

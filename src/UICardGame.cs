@@ -265,15 +265,15 @@ public class UICardGame : UiBase, I_ClickBack
     /// </summary>
     void JudgeShowBtnGet()
     {
-        bool flag = GetValue(E_Player.My, E_PlayerValue.DrawNum) > 0
+        bool show = GetValue(E_Player.My, E_PlayerValue.DrawNum) > 0
             && GetValue(E_Player.My, E_PlayerValue.GroupNum) > 0;
 
-        this.GetChild(Data.BtnGet).SetActive(flag);
+        this.GetChild(Data.BtnGet).SetActive(show);
 
         //判断异画按钮是否可见
-        flag = GetValue(E_Player.My, E_PlayerValue.DrawNum) > 0;
+        show = GetValue(E_Player.My, E_PlayerValue.DrawNum) > 0;
 
-        GetChild(Data.BtnCallVirtual).gameObject.SetActive(flag);
+        GetChild(Data.BtnCallVirtual).gameObject.SetActive(show);
     }
 
 

@@ -46,20 +46,20 @@ public class UIWinner : UiBase
 			return;
 		}
 		string info;
-		bool m_Win;
+		bool win;
 		switch(data.m_GameEvent)
 		{
 			case E_GameEvent.FullWin:
 				info = data.m_Player == E_Player.My ? "君临天下" : "大势已去";
-				m_Win = data.m_Player == E_Player.My ? true : false;
+				win = data.m_Player == E_Player.My ? true : false;
 				break;
 			case E_GameEvent.DeathLose:
 				info = data.m_Player == E_Player.My ? "死而后已" : "克敌制胜";
-				m_Win = data.m_Player == E_Player.Enemy ? true : false;
+				win = data.m_Player == E_Player.Enemy ? true : false;
 				break;
 			case E_GameEvent.OverLose:
 				info = data.m_Player == E_Player.My ? "天下大乱" : "乱世英雄";
-				m_Win = data.m_Player == E_Player.Enemy ? true : false;
+				win = data.m_Player == E_Player.Enemy ? true : false;
 				break;
 			default:
 				return;
@@ -67,7 +67,7 @@ public class UIWinner : UiBase
 		UnitySingleton<FightManager>.Instance.m_IsPlay = false;
 		UIGaussianBlurLayer.Refresh();
 		SetActive(true);
-		if(m_Win)
+		if(win)
 		{
 			RawImage.color = new Color(0.7f, 0.7f, 0.7f, 0.8f);
 			StartCoroutine(ShowMoney(UnitySingleton<FightManager>.Instance.Prize));

@@ -61,7 +61,7 @@ public class UiTradingCenter : UiBase,I_ClickBack
 		}
 		if(m_NetMsg.text != null)
 		{
-			MsgPopEnum("网络连接超时。\n"+ m_NetMsg.text);
+			MsgPopNetError("网络连接超时。\n"+ m_NetMsg.text);
 			m_NetMsg.text = null;
 		}
 	}
@@ -77,7 +77,7 @@ public class UiTradingCenter : UiBase,I_ClickBack
 		};
 	}
 
-	private void MsgPopEnum(string s)
+	private void MsgPopNetError(string s)
 	{
 		if(m_MsgPop != null)
 		{

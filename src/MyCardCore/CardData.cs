@@ -58,9 +58,9 @@ namespace MyCardCore
 
 
         }
-        public CardEntity CreateEntity(PlayerEntity mode)
+        public CardEntity CreateEntity(PlayerEntity player)
         {
-            return new CardEntity(mode, this);
+            return new CardEntity(player, this);
         }
 
     }

@@ -17,8 +17,8 @@ namespace MyCardCore
 
             var targetPlayerEntity = m_System.m_DicPlayerEntity[m_System.GetInversePlayer(m_Player)];
 
-            List<CardEntity> targetList = new List<CardEntity>();
-            List<CardEntity> targetList2 = new List<CardEntity>();
+            List<CardEntity> enemyList = new List<CardEntity>();
+            List<CardEntity> myList = new List<CardEntity>();
 
             if(powerName == "封号")
             {
@@ -26,14 +26,14 @@ namespace MyCardCore
                 {
                     if (!fieldCard.TagHave(E_FighterStatus.CallVirtual))
                     {
-                        targetList.Add(fieldCard);
+                        enemyList.Add(fieldCard);
                     }
                 }
                 foreach (CardEntity fieldCard in m_PlayerEntity.m_DicCard[E_CardPos.Field])
                 {
                     if (!fieldCard.TagHave(E_FighterStatus.CallVirtual))
                     {
-                        targetList2.Add(fieldCard);
+                        myList.Add(fieldCard);
                     }
                 }
 
@@ -47,16 +47,16 @@ namespace MyCardCore
             m_Card.TagRemore(E_FighterStatus.Active);
             EventData eventData = new EventData { m_MsgPos = E_MsgPos.Actor, m_Text = powerName, m_BoolValue = isOn };
             eventData.Actor.Add(m_Card);
-            eventData.Target.AddRange(targetList);
-            eventData.Target.AddRange(targetList2);
+            eventData.Target.AddRange(enemyList);
+            eventData.Target.AddRange(myList);
             SendEventOnlyView(eventData);
             if (!isOn)
             {
                 return;
             }
 
-            SendChangePos(targetList, E_CardPos.Group);
-            SendChangePos(targetList2, E_CardPos.Group);
+            SendChangePos(enemyList, E_CardPos.Group);
+            SendChangePos(myList, E_CardPos.Group);
         }
     }
 }

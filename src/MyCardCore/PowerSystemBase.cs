@@ -86,10 +86,10 @@ namespace MyCardCore
 			{
 				return;
 			}
-			List<E_Player> le = new List<E_Player>();
-			le.Add(GetInversePlayer(m_Act));
-			le.Add(m_Act);
-			foreach(E_Player ply in le)
+			List<E_Player> players = new List<E_Player>();
+			players.Add(GetInversePlayer(m_Act));
+			players.Add(m_Act);
+			foreach(E_Player ply in players)
 			{
 				PlayerEntity player = m_System.m_DicPlayerEntity[ply];
 				List<CardEntity> fightersDeath = new List<CardEntity>();

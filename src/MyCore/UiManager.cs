@@ -95,17 +95,17 @@ namespace MyCore
             }
             else
             {
-                var ui = GameDefine.DicUiInitInfo[uiId];
-                var go = GameObject.Instantiate(Resources.Load<GameObject>(ui.prefabPath), m_DicLayer[E_UiLayer.Lowest]);
-                var uiBase = go.AddComponent(ui.script) as UiBase;
+                var info = GameDefine.DicUiInitInfo[uiId];
+                var go = GameObject.Instantiate(Resources.Load<GameObject>(info.prefabPath), m_DicLayer[E_UiLayer.Lowest]);
+                var uiBase = go.AddComponent(info.script) as UiBase;
                 uiBase.Id = uiId;
-                uiBase.Layer = ui.layer;
+                uiBase.Layer = info.layer;
 
-                if (ui.layerHideOnShow != null)
+                if (info.layerHideOnShow != null)
                 {
-                    uiBase.LayerHideOnShow = ui.layerHideOnShow;
+                    uiBase.LayerHideOnShow = info.layerHideOnShow;
                 }
-                if (ui.hideSelfLayer)
+                if (info.hideSelfLayer)
                 {
                     uiBase.LayerHideOnShow.Add(uiBase.Layer);
                 }
