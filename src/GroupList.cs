@@ -42,8 +42,7 @@ public class GroupList : UguiExtend
         {
             var card = Singleton<CardDataModel>.Instance.FindCard(id);
 
-            GameObject obj = Instantiate(m_InfoPrefab, m_InfoRoot);
-            var item = obj.AddComponent<UguiExtend>();
+            var item = Instantiate(m_InfoPrefab, m_InfoRoot).AddComponent<UguiExtend>();
 
             m_DicInfo.Add(id, item);
 
@@ -51,16 +50,14 @@ public class GroupList : UguiExtend
             item.ChangeText("Name", card.Name);
             item.ChangeText("Atk", card.Atk.ToString());
             item.ChangeText("Life", $"{card.Alive}/{card.Life}");
-            string sucTitle = card.PowerTitel;
-            item.ChangeText("Power", sucTitle);
+            item.ChangeText("Power", card.PowerTitel);
 
             item.GetChild("Have/Select").NormalAlpha = 0;
             item.GetChild("Have/Select").MyButton.OnClick.AddListener(ClickSelect);
             item.GetChild("Have/Sub").MyButton.OnClick.AddListener(ClickSub);
             item.GetChild("Have/Add").MyButton.OnClick.AddListener(ClickAdd);
 
-            var strb = new StringBuilder();
-            m_HaveStrB.Add(id, strb);
+            m_HaveStrB.Add(id, new StringBuilder());
         }
     }
 

@@ -22,7 +22,7 @@ public class MsgPopFixedWidth : BaseMsgPop, I_ClickBack
     {
         base.OnAwake();
         GetChild(Data.Text)
-            .MyRectFitterGroup.SetTarget((RectTransform)(GetChild(Data.Window) as UguiExtend),
+            .MyRectFitterGroup.SetTarget((RectTransform)GetChild(Data.Window),
             E_FitterType.Height,
             new Vector2(0, 360));
         UIGaussianBlurLayer.Add(RawImage);

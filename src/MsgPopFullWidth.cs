@@ -26,7 +26,7 @@ public class MsgPopFullWidth : BaseMsgPop, I_ClickBack
     {
         base.OnAwake();
         GetChild(Data.ViewContent)
-            .MyRectFitterGroup.SetTarget((RectTransform)(GetChild(Data.Window) as UguiExtend),
+            .MyRectFitterGroup.SetTarget((RectTransform)GetChild(Data.Window),
             E_FitterType.Height,
             new Vector2(0, 300),
             new Vector2(0, -100));
@@ -76,7 +76,7 @@ public class MsgPopFullWidth : BaseMsgPop, I_ClickBack
         {
             Destroy(item.gameObject);
         }
-        var text = Instantiate(m_FullTextPrefab,(Transform)(ret.GetChild(Data.ViewContent) as UguiExtend)).AddComponent<UguiExtend>();
+        var text = Instantiate(m_FullTextPrefab,(Transform)ret.GetChild(Data.ViewContent)).AddComponent<UguiExtend>();
         text.ChangeText(content);
         ret.GetChild(Data.ViewContent).MyRectFitterGroup.SetTarget(text.RectTrans,E_FitterType.Width,null,null);
         ret.GetChild(Data.ScrollView).ScrollRect.verticalNormalizedPosition = 1;

@@ -357,13 +357,13 @@ public class UICardGame : UiBase, I_ClickBack
 
     void ChangeSliderLevel(E_Player player)
     {
-        float n = (float)GetValue(player, E_PlayerValue.Level) / (float)GetValue(player, E_PlayerValue.LoseCount);
+        float n = (float)GetValue(player, E_PlayerValue.Level) / GetValue(player, E_PlayerValue.LoseCount);
         m_DicInfo[player].GetChild(Data.Info.SliderLevel).SetDoSlider(n, 0.2f);
     }
 
     void ChangeSliderFieldLevel(E_Player player)
     {
-        float n = (float)GetValue(player, E_PlayerValue.FieldLevelSum) / (float)GetValue(player, E_PlayerValue.LoseCount);
+        float n = (float)GetValue(player, E_PlayerValue.FieldLevelSum) / GetValue(player, E_PlayerValue.LoseCount);
         m_DicInfo[player].GetChild(Data.Info.SliderFieldLevelSum).SetDoSlider(n, 0.2f);
     }
 

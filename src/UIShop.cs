@@ -46,7 +46,7 @@ public class UIShop : UiBase,I_ClickBack
 
 	private void PageDown()
 	{
-		if((float)Singleton<ShopModel>.Instance.m_ListId.Count / (float)m_aPageNum > m_pageIndex)
+		if((float)Singleton<ShopModel>.Instance.m_ListId.Count / m_aPageNum > m_pageIndex)
 		{
 			m_pageIndex++;
 			PageChange();
@@ -65,7 +65,7 @@ public class UIShop : UiBase,I_ClickBack
 	void PageChange()
 	{
 
-		ChangeText(Data.PageNum, $"{m_pageIndex}/{(int)((float)(Singleton<ShopModel>.Instance.m_ListId.Count + 1) / (float)m_aPageNum + 0.5f)}");
+		ChangeText(Data.PageNum, $"{m_pageIndex}/{(int)((float)(Singleton<ShopModel>.Instance.m_ListId.Count + 1) / m_aPageNum + 0.5f)}");
 		for(int i = 0; i < m_aPageNum; i++)
 		{
 			try

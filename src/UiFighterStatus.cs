@@ -159,7 +159,6 @@ public class UiFighterStatus : UiBase
 
     void SetUiPos(Fighter fighter, UguiExtend ex)
     {
-        CardEntity card = fighter.CardEntity;
         var fighterPos = fighter.transform.position;
         var layoutInfo = GameDefine.GetFighterLayoutInfo(fighter.CardEntity.m_Player);
         fighterPos.y = layoutInfo.tagHeight;

@@ -89,8 +89,8 @@ public class WorldFighterInfo : MyCore.UguiExtend
             switch (data.m_FighterValueChange)
             {
                 case MyCardCore.E_FighterValue.Alive:
-                    float doffest = (float)MyCore.GameTool.ToInt(ex.GetText("Alive")) / (float)MyCore.GameTool.ToInt(ex.GetText("Life"));
-                    ex.SetDoSlider(doffest, 0.2f);
+                    float aliveRate = (float)MyCore.GameTool.ToInt(ex.GetText("Alive")) / MyCore.GameTool.ToInt(ex.GetText("Life"));
+                    ex.SetDoSlider(aliveRate, 0.2f);
                     break;
             }
         }
@@ -142,7 +142,7 @@ public class WorldFighterInfo : MyCore.UguiExtend
         ex.ChangeText(E_FighterValue.Atk.ToString(), card.m_Data.Atk.ToString());
         ex.ChangeText(E_FighterValue.Alive.ToString(), card.m_Data.Alive.ToString());
         ex.ChangeText(E_FighterValue.Life.ToString(), card.m_Data.Life.ToString());
-        ex.Slider.value = (float)card.m_Data.Alive / (float)card.m_Data.Life;
+        ex.Slider.value = (float)card.m_Data.Alive / card.m_Data.Life;
         if (!string.IsNullOrEmpty(card.m_Data.PowerTitel))
         {
             UguiExtend powerTitelText = ex.GetChild(Data.PowerTitelText);
@@ -156,8 +156,7 @@ public class WorldFighterInfo : MyCore.UguiExtend
         if (m_dicInfos.ContainsKey(card))
         {
             MyCore.UguiExtend ex = m_dicInfos[card];
-            UguiExtend txt = ex.GetChild(Data.PowerTitelText);
-            txt.gameObject.SetActive(false);
+            ex.GetChild(Data.PowerTitelText).gameObject.SetActive(false);
             m_infoPool.Store(ex);
             m_dicInfos.Remove(card);
         }
@@ -166,8 +165,7 @@ public class WorldFighterInfo : MyCore.UguiExtend
     UguiExtend OrderInstantiate()
     {
         UguiExtend ex = Instantiate(m_infoGo, transform).AddComponent<MyCore.UguiExtend>();
-        UguiExtend txt = ex.GetChild(Data.PowerTitelText);
-        txt.gameObject.SetActive(false);
+        ex.GetChild(Data.PowerTitelText).gameObject.SetActive(false);
         return ex;
     }
 

@@ -16,8 +16,6 @@ namespace MyCardCore
             string powerName = data.m_Text;
             bool isOn = false;
 
-            var target = m_System.m_DicPlayerEntity[m_System.GetInversePlayer(m_Player)];
-
             List<CardEntity> targetList = new List<CardEntity>();
 
             if (powerName == "延迟")

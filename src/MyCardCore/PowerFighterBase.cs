@@ -92,9 +92,8 @@ namespace MyCardCore
 					//最高生命减伤
 					if (m_Card.JudgeExtend(E_ExtendType.GetDamage))
 					{
-						List<ExtendInfo> eis = m_Card.m_DicExtend[E_ExtendType.GetDamage];
 						int maxGiverAlive = 0;
-						foreach (ExtendInfo im in eis)
+						foreach (ExtendInfo im in m_Card.m_DicExtend[E_ExtendType.GetDamage])
 						{
 							if(maxGiverAlive < im.m_Giver.Alive)
 							{

@@ -111,8 +111,7 @@ namespace MyCardCore
 				{
 					drawValue = cvCardGroup.Count;
 				}
-				List<CardEntity> cvCard = m_PlayerEntity.m_DicCard[E_CardPos.Group].GetRange(0, drawValue);
-				SendChangePos(cvCard, E_CardPos.Hand);
+				SendChangePos(cvCardGroup.GetRange(0, drawValue), E_CardPos.Hand);
 			}
 		}
 		//自身行动

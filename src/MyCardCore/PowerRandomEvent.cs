@@ -25,7 +25,6 @@ namespace MyCardCore
                 return;
             }
 
-            string temp = m_NowPowerName;
             string tipsText = null;
 
             var targetEntity = m_System.m_DicPlayerEntity[GetInversePlayer(m_Player)];
@@ -52,7 +51,7 @@ namespace MyCardCore
                     break;
             }
 
-            EventData eventData = new EventData { m_MsgPos = E_MsgPos.Actor, m_Text = temp, m_BoolValue = true };
+            EventData eventData = new EventData { m_MsgPos = E_MsgPos.Actor, m_Text = powerName, m_BoolValue = true };
             eventData.Actor.Add(m_Card);
             SendEventOnlyView(eventData);
 

@@ -18,7 +18,7 @@ namespace MyCardCore
                 return;
             }
 
-            string m_NowPowerName = this.m_NowPowerName;
+            string powerName = m_NowPowerName;
             bool isOn = false;
 
             bool isPowerOn = true;
@@ -27,11 +27,11 @@ namespace MyCardCore
                 return;
             }
 
-            if (m_NowPowerName == "罚企")
+            if (powerName == "罚企")
             {
                 isOn = RandomValue(25);
             }
-            else if(m_NowPowerName == "制裁")
+            else if(powerName == "制裁")
             {
                 //没有比我高的情况下
                 foreach (CardEntity card in data.Actor[0].PlayerEntity.m_DicCard[E_CardPos.Field])
@@ -47,11 +47,11 @@ namespace MyCardCore
                 }
                 isOn = true;
             }
-            else if (m_NowPowerName == "乱制裁")
+            else if (powerName == "乱制裁")
             {
                 isOn = RandomValue(50);
             }
-            else if (m_NowPowerName == "敏感制裁")
+            else if (powerName == "敏感制裁")
             {
                 isOn = RandomValue(75);
             }
@@ -65,7 +65,7 @@ namespace MyCardCore
                 return;
             }
 
-            EventData eventData = new EventData { m_MsgPos = E_MsgPos.Actor, m_Text = m_NowPowerName, m_BoolValue = isOn };
+            EventData eventData = new EventData { m_MsgPos = E_MsgPos.Actor, m_Text = powerName, m_BoolValue = isOn };
             eventData.Actor.Add(m_Card);
             eventData.Target.Add(data.Actor[0]);
             SendEventOnlyView(eventData);

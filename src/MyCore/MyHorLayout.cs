@@ -221,7 +221,7 @@ namespace MyCore
                 // a scale of 1.25, and gapScaleForce applies the same shrink to the cached slot.
                 m_Items[i].transform.localScale = ItemScale * Mathf.Pow(m_GapScale,widthScaleForce);
                 var pos = ItemPos[i] * Mathf.Pow(m_GapScale,gapScaleForce);
-                (m_Items[i] as UguiExtend).SetDoLocalMove(pos, m_MoveTime);
+                m_Items[i].SetDoLocalMove(pos, m_MoveTime);
             }
         }
     }

@@ -104,8 +104,7 @@ namespace MyCore
         {
             // Adds a new T component to the fresh prefab instance, so the prefab itself does not
             // need to carry T.
-            var t = GameObject.Instantiate(m_Prefab, m_Root).AddComponent<T>();
-            return t;
+            return GameObject.Instantiate(m_Prefab, m_Root).AddComponent<T>();
         }
 
         private void Store(UguiExtend ex)

@@ -325,7 +325,7 @@ namespace MyCore
                 string timeTemp = www.downloadHandler.text.Substring(2);
                 double unixTime = Convert.ToDouble(timeTemp);
                 DateTime timeResult = new DateTime(1970, 1, 1, 8, 0, 0);
-                msg.date = timeResult.AddMilliseconds(Convert.ToDouble(unixTime));
+                msg.date = timeResult.AddMilliseconds(unixTime);
             }
             catch
             {

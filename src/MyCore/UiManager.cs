@@ -112,8 +112,6 @@ namespace MyCore
                 go.transform.SetParent(m_DicLayer[uiBase.Layer]);
                 m_DicAllUi.Add(uiId, uiBase);
 
-                var rect = go.GetComponent<RectTransform>();
-
                 return uiBase;
             }
 
