@@ -61,7 +61,7 @@ public class CardBar : UguiExtend
         m_Target = new List<CardEntity>();
 
         m_CardBar = GetChild(Data.Bar);
-        m_CardBar.MyHorLayout.SetLayout(m_cardPrefeb, Data.CardGapOffset, Data.AdaptiveGapForce, Data.AdaptiveWidthForce, Data.AdaptiveHeightForce);
+        m_CardBar.MyHorLayout.SetLayout(m_cardPrefeb, Data.CardGapOffset, Data.AdaptiveHeightForce, Data.AdaptiveWidthForce, Data.AdaptiveGapForce);
         m_CardBar.MyHorLayout.SetDoTween(Data.MoveTime);
         m_SelectBar = GetChild(Data.SelectBar);
         m_SelectBar.MyHorLayout.SetDoTween(Data.MoveTime);

@@ -87,7 +87,7 @@ public class LevelSelect : UguiExtend
     void SelectLevel(int index, bool move=true)
     {
         m_Index = index;
-        GetChild("LevelInfo/Scroll View").ScrollRect.verticalNormalizedPosition = 1;
+        GetChild(Data.EnemyTipsView).ScrollRect.verticalNormalizedPosition = 1;
         OnSelect.Invoke(index);
         for (int i = 0; i < m_LevelItem.Count; i++)
         {

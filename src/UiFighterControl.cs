@@ -54,7 +54,7 @@ public class UiFighterControl : UiBase
         GetChild(Data.BtnOk).MyButton.OnClick.AddListener(ClickMoveOk);
 
         m_FighterControl.transform.localScale = Vector3.zero;
-        m_FighterControl.SetDoScale(1, 0.2f);
+        m_FighterControl.SetDoScale(1, Data.tweenTime);
         m_FighterControl.TweenerScale.Pause();
         m_FighterControl.TweenerScale.SetEase(Ease.OutQuart);
         GetChild(Data.Close).MyButton.OnClick.AddListener(CloseControl);

@@ -89,7 +89,7 @@ public class WorldFighterInfo : MyCore.UguiExtend
             switch (data.m_FighterValueChange)
             {
                 case MyCardCore.E_FighterValue.Alive:
-                    float aliveRate = (float)MyCore.GameTool.ToInt(ex.GetText("Alive")) / MyCore.GameTool.ToInt(ex.GetText("Life"));
+                    float aliveRate = (float)MyCore.GameTool.ToInt(ex.GetText(Data.Alive)) / MyCore.GameTool.ToInt(ex.GetText(Data.Life));
                     ex.SetDoSlider(aliveRate, 0.2f);
                     break;
             }

@@ -119,5 +119,6 @@ namespace MyCore
         }
     }
 
+    //物体实例化
     public delegate T InstantiateObject<T>() where T : class, new();
 }
