@@ -19,7 +19,7 @@ public class CardBar : UguiExtend
         public const string SelectBar = "SelectBar";
         public const string Bar = "CardBar";
     }
-    private GameObject m_cardPrefeb;
+    private GameObject m_cardPrefab;
     private ObjectPool<UguiCard> m_uguiCardPool;
     private Dictionary<UguiCard, CardEntity> m_DicCard;
     private List<UguiCard> m_SelectCard;
@@ -55,13 +55,13 @@ public class CardBar : UguiExtend
         base.OnAwake();
         m_uguiCardPool =
             new ObjectPool<UguiCard>(10, CardInit, null, ex => ex.SetActive(false), CardReset);
-        m_cardPrefeb = CoreTool.Load<GameObject>("UguiPrefab/Card");
+        m_cardPrefab = CoreTool.Load<GameObject>("UguiPrefab/Card");
         m_DicCard = new Dictionary<UguiCard, CardEntity>();
         m_SelectCard = new List<UguiCard>();
         m_Target = new List<CardEntity>();
 
         m_CardBar = GetChild(Data.Bar);
-        m_CardBar.MyHorLayout.SetLayout(m_cardPrefeb, Data.CardGapOffset, Data.AdaptiveHeightForce, Data.AdaptiveWidthForce, Data.AdaptiveGapForce);
+        m_CardBar.MyHorLayout.SetLayout(m_cardPrefab, Data.CardGapOffset, Data.AdaptiveHeightForce, Data.AdaptiveWidthForce, Data.AdaptiveGapForce);
         m_CardBar.MyHorLayout.SetDoTween(Data.MoveTime);
         m_SelectBar = GetChild(Data.SelectBar);
         m_SelectBar.MyHorLayout.SetDoTween(Data.MoveTime);
@@ -85,7 +85,7 @@ public class CardBar : UguiExtend
     }
     private UguiCard CardInit()
     {
-        var card = Instantiate(m_cardPrefeb, transform).AddComponent<UguiCard>();
+        var card = Instantiate(m_cardPrefab, transform).AddComponent<UguiCard>();
         card.transform.position = transform.position + Vector3.right * RectTrans.rect.width;
         CardAddListener(card);
         return card;

@@ -452,14 +452,14 @@ public class GameAi
         }
         if (max == null) { return false; }
 
-        var EnemAtk = max.Atk - EnemyInfoValue[E_PlayerValue.Atk];
-        var EnemAlive = (m_EnemyDicCard[E_CardPos.Group].Count + m_EnemyDicCard[E_CardPos.Hand].Count);
+        var enemyDamage = max.Atk - EnemyInfoValue[E_PlayerValue.Atk];
+        var enemyCardsLeft = (m_EnemyDicCard[E_CardPos.Group].Count + m_EnemyDicCard[E_CardPos.Hand].Count);
         bool lethal=false;
         bool survivesBack = false;
         bool fieldAhead = false;
-        if (EnemAtk > 0 && EnemAlive > 0)
+        if (enemyDamage > 0 && enemyCardsLeft > 0)
         {
-            lethal= (EnemAtk + EnemyInfoValue[E_PlayerValue.Level] > EnemyInfoValue[E_PlayerValue.LoseCount]) && !(EnemAlive < EnemAtk);
+            lethal= (enemyDamage + EnemyInfoValue[E_PlayerValue.Level] > EnemyInfoValue[E_PlayerValue.LoseCount]) && !(enemyCardsLeft < enemyDamage);
             survivesBack = (max.Alive > EnemyInfoValue[E_PlayerValue.Atk]);
             fieldAhead=(m_MyDicCard[E_CardPos.Field].Count > m_EnemyDicCard[E_CardPos.Field].Count && m_EnemyDicCard[E_CardPos.Field].Count < 3 && !(MyInfoValue[E_PlayerValue.Level] + 1 > MyInfoValue[E_PlayerValue.LoseCount]));
         }
@@ -474,21 +474,21 @@ public class GameAi
         }
         if (killTargets.Count > 0)
         {
-            var ram = new List<CardEntity>(killTargets.Keys)[UnityEngine.Random.Range(0, killTargets.Count)];
-            var list = killTargets[ram];
-            if (FighterUnlock(ram))
+            var attacker = new List<CardEntity>(killTargets.Keys)[UnityEngine.Random.Range(0, killTargets.Count)];
+            var list = killTargets[attacker];
+            if (FighterUnlock(attacker))
             {
-                QuickMsg.TriggerPlayerEvent(E_PlayerAct.Attack, ram, list[UnityEngine.Random.Range(0, list.Count)]);
+                QuickMsg.TriggerPlayerEvent(E_PlayerAct.Attack, attacker, list[UnityEngine.Random.Range(0, list.Count)]);
                 return true;
             }
         }
         if (safeTargets.Count > 0 && GameTool.GetRandomResult(25))
         {
-            var ram = new List<CardEntity>(safeTargets.Keys)[UnityEngine.Random.Range(0, safeTargets.Count)];
-            var list = safeTargets[ram];
-            if (FighterUnlock(ram))
+            var attacker = new List<CardEntity>(safeTargets.Keys)[UnityEngine.Random.Range(0, safeTargets.Count)];
+            var list = safeTargets[attacker];
+            if (FighterUnlock(attacker))
             {
-                QuickMsg.TriggerPlayerEvent(E_PlayerAct.Attack, ram, list[UnityEngine.Random.Range(0, list.Count)]);
+                QuickMsg.TriggerPlayerEvent(E_PlayerAct.Attack, attacker, list[UnityEngine.Random.Range(0, list.Count)]);
                 return true;
             }
         }
@@ -559,11 +559,11 @@ public class GameAi
         {
             if (enemyCallVirtual.Count == 0 || GameTool.GetRandomResult(33))
             {
-                var ram = new List<CardEntity>(canAtk.Keys)[UnityEngine.Random.Range(0, canAtk.Count)];
-                var list = canAtk[ram];
-                if (FighterUnlock(ram))
+                var attacker = new List<CardEntity>(canAtk.Keys)[UnityEngine.Random.Range(0, canAtk.Count)];
+                var list = canAtk[attacker];
+                if (FighterUnlock(attacker))
                 {
-                    QuickMsg.TriggerPlayerEvent(E_PlayerAct.Attack, ram, list[UnityEngine.Random.Range(0, list.Count)]);
+                    QuickMsg.TriggerPlayerEvent(E_PlayerAct.Attack, attacker, list[UnityEngine.Random.Range(0, list.Count)]);
                     return true;
                 }
             }

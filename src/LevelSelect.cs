@@ -43,12 +43,12 @@ public class LevelSelect : UguiExtend
         m_OnSelect = new MyEvent<int>();
         m_LevelItem = new List<UguiExtend>();
 
-        GameObject itemPrefeb = CoreTool.Load<GameObject>("UguiPrefab/LevelItem");
+        GameObject itemPrefab = CoreTool.Load<GameObject>("UguiPrefab/LevelItem");
         Transform content = GetChild(Data.LevelView).ScrollRect.content.transform;
         int i = 0;
         foreach (LevelData data in Singleton<TestLevelModel>.Instance.All)
         {
-            UguiExtend itemEx = Instantiate(itemPrefeb, content).AddComponent<UguiExtend>();
+            UguiExtend itemEx = Instantiate(itemPrefab, content).AddComponent<UguiExtend>();
             m_LevelItem.Add(itemEx);
 
             itemEx.ChangeText(Data.LevelItem.Name, data.name);

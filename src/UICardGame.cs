@@ -567,7 +567,7 @@ public class UICardGame : UiBase, I_ClickBack
                 m_DicOffsetValue[type] = 0;
                 m_DicValue[type] = 0;
                 Transform parent = t;
-                Vector3 offectPos = new Vector2(60, 0);
+                Vector3 offsetPos = new Vector2(60, 0);
 
                 switch (type)
                 {
@@ -595,7 +595,7 @@ public class UICardGame : UiBase, I_ClickBack
                         break;
                     case E_PlayerValue.PowerCool:
                         parent = infoEx.GetChild(Data.Info.PowerCool).transform;
-                        offectPos = new Vector3(0, 40);
+                        offsetPos = new Vector3(0, 40);
                         break;
 
                     default:
@@ -604,7 +604,7 @@ public class UICardGame : UiBase, I_ClickBack
 
                 var model = MsgPopOnlyText.Set(string.Empty, 
                     parent,
-                    offectPos,
+                    offsetPos,
                     0f, 0.3f, E_MsgShowMode.Null);
                 model.TextMPU.fontSize = 36;
                 m_DicMsg[type] = model;
@@ -614,20 +614,20 @@ public class UICardGame : UiBase, I_ClickBack
         public void ChangeValue(E_PlayerValue type, int value)
         {
             //咱们算出数值变化量
-            int offect = value - m_DicValue[type];
+            int offset = value - m_DicValue[type];
             //咱们记录最新的数据
             m_DicValue[type] = value;
             if (!m_DicMsg.ContainsKey(type)) return;
             //叠加数值变化
-            m_DicOffsetValue[type] += offect;
-            offect = m_DicOffsetValue[type];
-            if (offect == 0)
+            m_DicOffsetValue[type] += offset;
+            offset = m_DicOffsetValue[type];
+            if (offset == 0)
             {
                 m_DicMsg[type].ChangeText(string.Empty);
                 return;
             }
             //改变气泡颜色
-            if (offect > 0)
+            if (offset > 0)
             {
                 m_DicMsg[type].TextMPU.color = Color.yellow;
             }
@@ -636,7 +636,7 @@ public class UICardGame : UiBase, I_ClickBack
                 m_DicMsg[type].TextMPU.color = Color.cyan;
             }
             
-            m_DicMsg[type].ChangeText((offect > 0 ? "+" : "-") + Mathf.Abs(offect));
+            m_DicMsg[type].ChangeText((offset > 0 ? "+" : "-") + Mathf.Abs(offset));
             m_DicMsg[type].SetDoAlpha(0, ShowTime);
             m_DicMsg[type].TweenerAlpha.SetEase(Ease.InCirc);
         }

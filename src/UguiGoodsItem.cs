@@ -9,8 +9,8 @@ public class UguiGoodsItem : UguiExtend
     protected override void OnAwake()
     {
         base.OnAwake();
-        var cardPrefeb = CoreTool.Load<GameObject>("UguiPrefab/Card");
-        card = Instantiate(cardPrefeb, transform).AddComponent<UguiCard>();
+        var cardPrefab = CoreTool.Load<GameObject>("UguiPrefab/Card");
+        card = Instantiate(cardPrefab, transform).AddComponent<UguiCard>();
         card.transform.localPosition = GameDefine.GoodsItem.CardPos;
         card.GetChild("PowerBg").SetActive(false);
         GetChild("BtnBuy").MyButton.OnClick.AddListener(ClickBuy);

@@ -22,11 +22,11 @@ public class WorldFightEffect : MonoBehaviour
     {
         public const string linePrefab = "Line";
     }
-    private GameObject m_PrefebLine;
+    private GameObject m_PrefabLine;
     private void Start()
     {
         EventDispatcher.AddListener<EventData>(E_Message.GameEvent, PlayCardEffect);
-        m_PrefebLine = CoreTool.Load<GameObject>(Data.linePrefab);
+        m_PrefabLine = CoreTool.Load<GameObject>(Data.linePrefab);
     }
     /// <summary>
     /// The line effect is tried for every event, after any melee animation has been started.
@@ -64,7 +64,7 @@ public class WorldFightEffect : MonoBehaviour
             {
                 continue;
             }
-            GameObject go = Instantiate(m_PrefebLine);
+            GameObject go = Instantiate(m_PrefabLine);
             LineRenderer line = go.GetComponent<LineRenderer>();
             // m_BoolValue picks white or black lines, and both fade from alpha 0.8 at the actor to
             // 0 at the target.
