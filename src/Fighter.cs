@@ -94,11 +94,11 @@ public class Fighter : UguiExtend
     {
         gameObject.SetActive(true);
         EventDispatcher.TriggerEvent(E_Message.GameMessagePause);
-        // Starts from zero scale, so the card grows to full size over 0.5 seconds before
+        // Starts from zero scale, so the card grows to full size over m_AniTime before
         // GameMessageNext resumes the queue.
         transform.localScale = Vector3.zero;
 
-        SetDoScale(1, 0.5f);
+        SetDoScale(1, m_AniTime);
         TweenerScale.OnComplete(delegate ()
         {
             EventDispatcher.TriggerEvent(E_Message.GameMessageNext);

@@ -31,7 +31,7 @@ public class MsgPopOnlyText : BaseMsgPop
         popupMsg.m_AniTime = aniTime;
         popupMsg.m_Time = time;
         popupMsg.ChangeText(content);
-        popupMsg.transform.SetParent(UnitySingleton<UiManager>.Instance.GetLayerTransform(E_UiLayer.MsgPopText));
+        popupMsg.transform.SetParent(UnitySingleton<UiManager>.Instance.GetLayerTransform(m_UiLayer));
         popupMsg.transform.localPosition = pos;
         popupMsg.NormalAlpha = 1;
         popupMsg.transform.localScale = Vector3.one;
