@@ -10,7 +10,7 @@ using Xunit;
 
 namespace MyCard.Tests
 {
-    // The jobs J1–J15 driven through the player (stubs/Player, its commands in README.md) as a subprocess, one fresh save folder each.
+    // The jobs driven through the player (stubs/Player, its commands in README.md) as a subprocess, one fresh save folder each.
     public class PlayerJobTests
     {
         // Runs the player on dir with the commands; [0] is the start-up output, then one entry per show.
@@ -44,7 +44,7 @@ namespace MyCard.Tests
         }
 
         [Fact]
-        public void J1_StartLoadsMainWithMusicAndVersionLogOnFirstRunAndVersionChange()
+        public void StartLoadsMainWithMusicAndVersionLogOnFirstRunAndVersionChange()
         {
             var d = NewDir();
             var s = Play(d, "show");
@@ -60,7 +60,7 @@ namespace MyCard.Tests
         }
 
         [Fact]
-        public void J2_MainMenuOpensEachScreenEscapeTogglesMenuAndLogoHoldChangesDisc()
+        public void MainMenuOpensEachScreenEscapeTogglesMenuAndLogoHoldChangesDisc()
         {
             var s = Play(NewDir(), @"click BtnOk
 click BtnField
@@ -92,7 +92,7 @@ show");
         }
 
         [Fact]
-        public void J3_SettingsAreSavedSceneSwitchesTimeStandsStillAndQuitAsksFirst()
+        public void SettingsAreSavedSceneSwitchesTimeStandsStillAndQuitAsksFirst()
         {
             var d = NewDir();
             var s = Play(d, @"click BtnOk
@@ -128,7 +128,7 @@ show 风景");
         }
 
         [Fact]
-        public void J4_InfoBarCopiesNumberAndShowsVersionLog()
+        public void InfoBarCopiesNumberAndShowsVersionLog()
         {
             var s = Play(NewDir(), @"click BtnOk
 click TextCall
@@ -147,7 +147,7 @@ show PyInputField");
         }
 
         [Fact]
-        public void J5_TutorialPagesForwardBackAndClosesPastLastPage()
+        public void TutorialPagesForwardBackAndClosesPastLastPage()
         {
             var s = Play(NewDir(), @"click BtnOk
 click BtnSet
@@ -169,7 +169,7 @@ show Highest");
         }
 
         [Fact]
-        public void J6_TradingCenterAwardsOncePerDayAndReportsNetworkErrorWithoutTimeService()
+        public void TradingCenterAwardsOncePerDayAndReportsNetworkErrorWithoutTimeService()
         {
             var d = NewDir();
             Seed(d, "PlayerData", "{\"money\":5,\"lastVersion\":\"1.0\",\"lastDayAwark\":\"00-01-01\"}");
@@ -215,7 +215,7 @@ show Main", ((IPEndPoint)server.LocalEndpoint).Port);
         }
 
         [Fact]
-        public void J7_ShopPagesAndBuysOnlyWithEnoughMoney()
+        public void ShopPagesAndBuysOnlyWithEnoughMoney()
         {
             var d = NewDir();
             var s = Play(d, @"click BtnOk
@@ -244,7 +244,7 @@ show PageNum");
         }
 
         [Fact]
-        public void J8_SupporterScreenSwitchesPanelsCopiesPastesAndRefusesBadCodes()
+        public void SupporterScreenSwitchesPanelsCopiesPastesAndRefusesBadCodes()
         {
             string sig = Convert.ToBase64String(new byte[128]);
             var s = Play(NewDir(), $@"click BtnOk
@@ -283,7 +283,7 @@ show Highest");
         }
 
         [Fact]
-        public void J9_SupportSwitchesQrCopiesCodeAndOpensSupporterScreen()
+        public void SupportSwitchesQrCopiesCodeAndOpensSupporterScreen()
         {
             var s = Play(NewDir(), @"click BtnOk
 click BtnSupport
@@ -309,7 +309,7 @@ show Main");
         }
 
         [Fact]
-        public void J10_CardGroupsCreateRenameCloneRemoveAndCountWithinHeldCards()
+        public void CardGroupsCreateRenameCloneRemoveAndCountWithinHeldCards()
         {
             var d = NewDir();
             var s = Play(d, @"click BtnOk
@@ -345,7 +345,7 @@ show UICardGroup(Clone)");
         }
 
         [Fact]
-        public void J11_CharactersCycleShowSealOrAwakeningAndOkGivesGroupTheCharacter()
+        public void CharactersCycleShowSealOrAwakeningAndOkGivesGroupTheCharacter()
         {
             var d = NewDir();
             var s = Play(d, @"click BtnOk
@@ -373,7 +373,7 @@ show UICardGroup(Clone)/CharacterEditor");
         }
 
         [Fact]
-        public void J12_LevelSelectShowsLevelPromptsTutorialUntilWonAndPlayStartsFight()
+        public void LevelSelectShowsLevelPromptsTutorialUntilWonAndPlayStartsFight()
         {
             var s = Play(NewDir(), @"click BtnOk
 click BtnField
@@ -400,7 +400,7 @@ show");
         // fight certain: we act first, the AI gets no active fighter in its turn, and emptying hand, pile
         // and field loses. A win cannot be forced as cheaply.
         [Fact]
-        public void J13_FightSurrendersThenPlaysTurnsWithTheComputerToALossAndTakesGf()
+        public void FightSurrendersThenPlaysTurnsWithTheComputerToALossAndTakesGf()
         {
             var d = NewDir();
             Seed(d, "PlayerData", "{\"lastVersion\":\"1.0\"}");
@@ -468,7 +468,7 @@ show Main");
 
         // 萌新卡组's character holds the passive 懒月; two throws before ready make us act first.
         [Fact]
-        public void J14_LazyMoonSendsAHandCardToAnEmptyFieldAtTurnEnd()
+        public void LazyMoonSendsAHandCardToAnEmptyFieldAtTurnEnd()
         {
             var s = Play(NewDir(), @"click BtnOk
 click BtnField
@@ -493,7 +493,7 @@ show");
         // One change of each kept thing: the fight's menu holds the settings, and ending the fight there is a loss,
         // which takes gf from 默认卡组's character.
         [Fact]
-        public void J15_RestartKeepsMoneyCardsGroupsGfSettingsVersionAndAwardDate()
+        public void RestartKeepsMoneyCardsGroupsGfSettingsVersionAndAwardDate()
         {
             var d = NewDir();
             var server = TimeService.Start(0);

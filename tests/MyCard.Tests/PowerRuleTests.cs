@@ -9,7 +9,7 @@ using S = MyCardCore.E_FighterStatus;
 
 namespace MyCard.Tests
 {
-    // One rule check per power class (懒月's, PowerMyHandToField, is the J14 job test's); used powers are sent as the fighter control and target picker send them.
+    // One rule check per power class (懒月's, PowerMyHandToField, is the powers job test's); used powers are sent as the fighter control and target picker send them.
     [Collection("Engine")]
     public class PowerRuleTests
     {
